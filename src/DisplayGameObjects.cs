@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class DisplayGameObjects : MonoBehaviour
+{
+	public void ChangeDisplayWithIndex(int index)
+	{
+		for (int i = 0; i < base.transform.childCount; i++)
+		{
+			Transform child = base.transform.GetChild(i);
+			child.gameObject.SetActive(index == i);
+		}
+	}
+
+	public static int GetIndexInParent(GameObject go)
+	{
+		int result = 0;
+		for (int i = 0; i < go.transform.parent.childCount; i++)
+		{
+			if (go.name == go.transform.parent.GetChild(i).name)
+			{
+				result = i;
+				break;
+			}
+		}
+		return result;
+	}
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+
+public class DrawCandy : MonoBehaviour
+{
+	public int candyIndex;
+
+	public Transform container;
+
+	public int maxCount = 20;
+
+	private List<Transform> dropItems = new List<Transform>();
+
+	public event Action OnClick;
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+	public void OnMouseDown()
+	{
+		if (base.enabled && !InputUtil.CheckMouseOnUI())
+		{
+			AddCandy();
+		}
+	}
+
+	private void AddCandy()
+	{
+		if (candyIndex <= 0)
+		{
+			return;
+		}
+		Transform transform = container;
+		if (base.transform.childCount >= maxCount)
+		{
+			removeFrontItem();
+		}
+		Transform original = Resources.Load<Transform>("Candy");
+		Transform transform2 = UnityEngine.Object.Instantiate(original);
+		transform2.parent = transform;
+		transform2.localScale = Vector3.zero;
+		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		position.z = transform.position.z;
+		transform2.position = position;
+		transform2.DOScale(Vector3.one, 0.5f);
+		dropItems.Add(transform2);
+		transform2.localEulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
+		transform2.GetComponent<SpriteRenderer>().sprite = SpriteLoader.LoadSprite("dec/candy/candy_" + candyIndex);
+		container.GetComponent<DecorationContainer>().RefreshChildZPosition();
+		if (this.OnClick != null)
+		{
+			this.OnClick();
+		}
+	}
+
+	private void removeFrontItem()
+	{
+		Transform transform = dropItems[0];
+		dropItems.RemoveAt(0);
+		UnityEngine.Object.Destroy(transform.gameObject);
+	}
+
+	public void ClearAll()
+	{
+		foreach (Transform dropItem in dropItems)
+		{
+			UnityEngine.Object.Destroy(dropItem.gameObject);
+		}
+		dropItems.RemoveAll((Transform Transform) => true);
+	}
+}

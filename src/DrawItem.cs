@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+
+public class DrawItem : MonoBehaviour
+{
+	public int displayIndex;
+
+	public string resourcePath;
+
+	public string prefabName;
+
+	public Transform container;
+
+	public bool IsRotate;
+
+	public float ItemScale;
+
+	public int layer;
+
+	public Transform pos;
+
+	public int maxCount = 20;
+
+	private List<Transform> dropItems = new List<Transform>();
+
+	public event Action OnClick;
+
+	private void Start()
+	{
+		if (ItemScale == 0f)
+		{
+			ItemScale = 1f;
+		}
+	}
+
+	public void My_AddSticker()
+	{
+		if (displayIndex <= 0)
+		{
+			return;
+		}
+		Transform transform = container;
+		if (base.transform.childCount >= maxCount)
+		{
+			removeFrontItem();
+		}
+		AudioManager.Instance.PlaySoundEffect(C.GetRandomDecorate());
+		Transform original = Resources.Load<Transform>(prefabName);
+		Transform transform2 = UnityEngine.Object.Instantiate(original);
+		transform2.parent = transform;
+		transform2.localScale = Vector3.zero;
+		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		if (pos != null)
+		{
+			position = pos.position;
+		}
+		position.z = transform.position.z;
+		position.y += UnityEngine.Random.Range(-0.2f, 0.2f);
+		transform2.position = position;
+		transform2.DOScale(ItemScale, 0.5f);
+		dropItems.Add(transform2);
+		if (IsRotate)
+		{
+			transform2.localEulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
+		}
+		if (layer != 0)
+		{
+			transform2.GetComponent<SpriteRenderer>().sortingOrder = layer;
+		}
+		transform2.GetComponent<DynamicAsset>().url = resourcePath + displayIndex + ".png";
+		container.GetComponent<DecorationContainer>().RefreshChildZPosition();
+		if (this.OnClick != null)
+		{
+			this.OnClick();
+		}
+	}
+
+	public void OnMouseDown()
+	{
+		if (base.enabled && !InputUtil.CheckMouseOnUI())
+		{
+			AddSticker();
+		}
+	}
+
+	private void AddSticker()
+	{
+		if (displayIndex <= 0)
+		{
+			return;
+		}
+		Transform transform = container;
+		if (base.transform.childCount >= maxCount)
+		{
+			removeFrontItem();
+		}
+		AudioManager.Instance.PlaySoundEffect(C.GetRandomDecorate());
+		Transform original = Resources.Load<Transform>(prefabName);
+		Transform transform2 = UnityEngine.Object.Instantiate(original);
+		transform2.parent = transform;
+		transform2.localScale = Vector3.zero;
+		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		position.z = transform.position.z;
+		transform2.position = position;
+		transform2.DOScale(ItemScale, 0.5f);
+		dropItems.Add(transform2);
+		if (IsRotate)
+		{
+			transform2.localEulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
+		}
+		if (layer != 0)
+		{
+			transform2.GetComponent<SpriteRenderer>().sortingOrder = layer;
+		}
+		transform2.GetComponent<DynamicAsset>().url = resourcePath + displayIndex + ".png";
+		container.GetComponent<DecorationContainer>().RefreshChildZPosition();
+		if (this.OnClick != null)
+		{
+			this.OnClick();
+		}
+	}
+
+	private void removeFrontItem()
+	{
+		Transform transform = dropItems[0];
+		dropItems.RemoveAt(0);
+		UnityEngine.Object.Destroy(transform.gameObject);
+	}
+
+	public void ClearAll()
+	{
+		foreach (Transform dropItem in dropItems)
+		{
+			UnityEngine.Object.Destroy(dropItem.gameObject);
+		}
+		dropItems.RemoveAll((Transform Transform) => true);
+	}
+}

@@ -1,0 +1,117 @@
+using UnityEngine;
+
+public class DrawPaper : MonoBehaviour
+{
+	public RenderTexturePainter painter;
+
+	private SpriteDrag pen;
+
+	private SpriteDrag eraser;
+
+	public SpriteRenderer paperDisplay;
+
+	public DrawSticker drawSticker;
+
+	private bool isShowNext;
+
+	private bool isEraser;
+
+	private Color32[] penColors = new Color32[12]
+	{
+		new Color32(115, 45, 35, byte.MaxValue),
+		new Color32(137, 49, 32, byte.MaxValue),
+		new Color32(byte.MaxValue, 141, 191, byte.MaxValue),
+		new Color32(142, byte.MaxValue, 121, byte.MaxValue),
+		new Color32(175, byte.MaxValue, 115, byte.MaxValue),
+		new Color32(241, 127, byte.MaxValue, byte.MaxValue),
+		new Color32(211, 127, byte.MaxValue, byte.MaxValue),
+		new Color32(byte.MaxValue, 232, 51, byte.MaxValue),
+		new Color32(byte.MaxValue, 249, 180, byte.MaxValue),
+		new Color32(byte.MaxValue, 136, 65, byte.MaxValue),
+		new Color32(108, 193, byte.MaxValue, byte.MaxValue),
+		new Color32(111, byte.MaxValue, 246, byte.MaxValue)
+	};
+
+	private void Start()
+	{
+	}
+
+	public void SetPenColor(int index)
+	{
+		painter.penColor = penColors[index];
+	}
+
+	public void SetPenAsEraser(bool eraser)
+	{
+		isEraser = eraser;
+		painter.isErase = eraser;
+		painter.brushScale = (eraser ? 2f : 0.6f);
+	}
+
+	public void OnMoveInPaper(GameObject tool, GameObject target)
+	{
+		if (!isShowNext)
+		{
+			isShowNext = true;
+		}
+	}
+
+	private void Update()
+	{
+		if ((bool)pen)
+		{
+			painter.Drawing(Camera.main.WorldToScreenPoint(pen.triggerPos.position), null, false);
+		}
+		else if ((bool)eraser)
+		{
+			painter.Drawing(Input.mousePosition, null, false);
+		}
+	}
+
+	public void OnPenPutDone(GameObject tool)
+	{
+		pen = null;
+		painter.EndDraw();
+		if (isEraser)
+		{
+			painter.isErase = true;
+			painter.brushScale = 2f;
+		}
+	}
+
+	public void OnPenPickUp(GameObject tool)
+	{
+		if (isEraser)
+		{
+			painter.isErase = false;
+			painter.brushScale = 0.6f;
+		}
+		if (pen == null)
+		{
+			pen = tool.GetComponent<SpriteDrag>();
+		}
+	}
+
+	public void OnEraserPutDone(GameObject tool)
+	{
+		eraser = null;
+		painter.EndDraw();
+		painter.isErase = false;
+		painter.brushScale = 0.6f;
+	}
+
+	public void OnEraserPickUp(GameObject tool)
+	{
+		painter.isErase = true;
+		painter.brushScale = 2f;
+		if (eraser == null)
+		{
+			eraser = tool.GetComponent<SpriteDrag>();
+		}
+	}
+
+	public void ChangePaperDisplayWithIndex(int index)
+	{
+		paperDisplay.sprite = SpriteLoader.LoadSprite("paper/paper" + (index + 1));
+	}
+}

@@ -1,0 +1,6 @@
+using IXVATO.C;
+public class MakeBreadController : GameUIController
+{
+
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum TouchAction
+{
+    None,
+    SingleMove,
+    SingleRotateAndZoom,
+    DoubleRotateAndZoom
+}
