@@ -87,7 +87,7 @@ public class CookRice : StepBase
 
 	public void test()
 	{
-		base.print("11111111");
+		print("11111111");
 	}
 
 	public void closeYao()
@@ -274,7 +274,7 @@ public class CookRice : StepBase
 		lastP = pos;
 		if (lastP != pos)
 		{
-			base.print(pos.position.x);
+			print(pos.position.x);
 			return true;
 		}
 		return false;

@@ -27,6 +27,25 @@ public abstract class GamePageManager : BasePageManager
         if (Loading.current != null) Loading.current.OnRemoved -= OnLoadingRemoved;
     }
 
+    /// <summary>
+    /// Runs onUnlocked at once when the scene is unlocked (all levels bought, or a rewarded video within 24 hours);
+    /// otherwise shows the lock (the purchase pop-up with the video offer), which runs it when the unlock comes.
+    /// </summary>
+    protected void ShowSceneLock(string lockId, Action onUnlocked)
+    {
+        if (UnlockManager.instance.GetMapSceneUnlockStatus(lockId))
+        {
+            onUnlocked();
+            return;
+        }
+        IapPopUp popUp = Instantiate(Resources.Load<IapPopUp>("IapPopUp"));
+        popUp.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
+        popUp.transform.localScale = Vector3.one;
+        popUp.transform.localPosition = Vector3.zero;
+        popUp.sceneLockId = lockId;
+        popUp.onSceneUnlocked = onUnlocked;
+    }
+
     protected abstract void Init();
     protected abstract void OnLoadingRemoved();
     protected abstract void OnUnlockContents();

@@ -113,7 +113,7 @@ public class StepCone : StepBase
             AudioManager.Instance.PlaySoundEffect("Sounds/Liquid hit");
         }
 
-        if(target.name == "tool1_down")
+        if(target.name == "tool1_down" && Jamindex != null)
         {
             AudioManager.Instance.PlaySoundEffect("Sounds/Liquid hit");
             AudioManager.Instance.PlaySoundEffect(C.GetRandomDecorate());

@@ -6,11 +6,11 @@ using UnityEngine.UI;
 
 public class StepDec_4 : StepBase
 {
-    public Drawmeat drawSprinkle;
+    public DrawSprinkle drawSprinkle;
     public DrawCandy drawCandy;
     public DrawItem drawFruit;
-    public Drawvegetable drawvegetable;
-    public Drawchese drawchese;
+    public DrawItem drawvegetable;
+    public DrawItem drawchese;
     public ScreenCaptureRect decorationCapture;
 
     [Space]

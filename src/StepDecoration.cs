@@ -61,6 +61,22 @@ public class StepDecoration : StepBase
 
     public void OnNextStep()
     {
+        decorationCapture.ClearAllCaptureTarget();
+        decorationCapture.AddCaptureTarget(iceBase);
+        decorationCapture.outPutSprite = nextStepBaseDisplay;
+        decorationCapture.outPutPainter = eatStepBasePainter;
+        decorationCapture.Capture();
+
+        decorationCapture.ClearAllCaptureTarget();
+        decorationCapture.AddCaptureTarget(chocolateBase);
+        decorationCapture.AddCaptureTarget(decorationBase);
+        decorationCapture.outPutSprite = nextStepDecorationDisplay;
+        decorationCapture.outPutPainter = eatStepDecorationPainter;
+        decorationCapture.Capture();
+        decorationCapture.ClearAllCaptureTarget();
+
+        ShowDecorationBar(false);
+        StartCoroutine(callStepDone());
     }
     IEnumerator callStepDone()
     {

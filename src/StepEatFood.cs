@@ -327,9 +327,12 @@ public class StepEatFood : StepBase
         HideEatAgain();
         eattip.DOScale(new Vector3(1, 1, 1), 1f);
         eattip.gameObject.SetActive(true);
-        eatItems[0].GetComponent<RenderTexturePainter>().isErase = false;
-        eatItems[0].GetComponent<RenderTexturePainter>().ShowScribbleComplete();
-        eatItems[0].GetComponent<RenderTexturePainter>().isErase = true;
+        foreach (Transform item in eatItems)
+        {
+            item.GetComponent<RenderTexturePainter>().isErase = false;
+            item.GetComponent<RenderTexturePainter>().ShowScribbleComplete();
+            item.GetComponent<RenderTexturePainter>().isErase = true;
+        }
         AudioManager.Instance.PlaySoundEffect("Sounds/Click button", 1f, 0);
         ResetTapEat();
     }

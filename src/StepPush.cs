@@ -133,13 +133,14 @@ public class StepPush : StepBase
     {
         if (IsRollSounds)
         {
+            IsRollSounds = false;
             AudioManager.Instance.PlayMusic("Sounds/Rolling pin");
         }
 
     }
     public void UPStick()
     {
-        IsRollSounds = false;
+        IsRollSounds = true;
         bigsmall = true;
         dough.localScale = new Vector3(1, 1, 1);
         AudioManager.Instance.StopMusicByPath("Sounds/Rolling pin");

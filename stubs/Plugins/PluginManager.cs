@@ -11,6 +11,8 @@ public class PluginManager
 
     // Set by tests alone: the purchase answers as paid (ads removed). Cleared by Player.Reset().
     public static bool TestPurchased;
+    // Set by tests alone: the camera permission request answers refused. Cleared by Player.Reset().
+    public static bool TestPermissionRefused;
 
     static readonly List<Action> nextFrame = new List<Action>();
 
@@ -22,7 +24,7 @@ public class PluginManager
             nextFrame.Clear();
             foreach (var a in due) a();
         };
-        Player.OnReset += () => { instance = null; TestPurchased = false; nextFrame.Clear(); };
+        Player.OnReset += () => { instance = null; TestPurchased = false; TestPermissionRefused = false; nextFrame.Clear(); };
     }
 
     public bool IsAdRemovedByIAP => TestPurchased;
@@ -32,10 +34,14 @@ public class PluginManager
     public readonly PermissionPlugin permissiom = new PermissionPlugin();
 
     public void AddNetworkCheckCallBack(Action<string> callBack) => nextFrame.Add(() => callBack("connected"));
+    // A purchase answers on the next frame: unpaid, unless a test set TestPurchased.
+    public void Purchase(string productId, Action<bool> onResult) => nextFrame.Add(() => onResult(TestPurchased));
 
     public class AdsPlugin
     {
         public void ShowAd(int placement) => Debug.Log("PluginManager: ad " + placement);
+        // A rewarded video never rewards.
+        public void ShowRewardedVideo(Action<bool> onDone) => nextFrame.Add(() => onDone(false));
     }
 
     public class InternalSDK
@@ -43,10 +49,10 @@ public class PluginManager
         public void popAlertDialog(string message) => Debug.Log("PluginManager: alert \"" + message + "\"");
     }
 
-    // Every permission is granted.
+    // Every permission is granted, unless a test refuses it.
     public class PermissionPlugin
     {
         public void requestRuntimePermissions(int requestCode, long permissions)
-            => nextFrame.Add(() => Instance.OnPermissionAction?.Invoke(true));
+            => nextFrame.Add(() => Instance.OnPermissionAction?.Invoke(!TestPermissionRefused));
     }
 }

@@ -143,7 +143,15 @@ namespace UnityEngine
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, IgnoreReadOnlyProperties = true };
         public static string ToJson(object obj) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), options);
         public static string ToJson(object obj, bool prettyPrint) => ToJson(obj);
-        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
-        public static object FromJson(string json, Type type) => JsonSerializer.Deserialize(json, type, options);
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        // As Unity does, the object is made without its constructor and its public fields are filled from the JSON.
+        public static object FromJson(string json, Type type)
+        {
+            var obj = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            using var doc = JsonDocument.Parse(json);
+            foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+                if (doc.RootElement.TryGetProperty(f.Name, out var v)) f.SetValue(obj, v.Deserialize(f.FieldType, options));
+            return obj;
+        }
     }
 }

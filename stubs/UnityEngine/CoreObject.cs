@@ -146,7 +146,7 @@ namespace UnityEngine
                 foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (rt != null && GetComponent(rt) == null) AddComponent(rt);
             if (c is MonoBehaviour mb) Player.behaviours.Add(mb);
-            if (activeInHierarchy) Player.Activate(c);
+            if (activeInHierarchy && Player.building == 0) Player.Activate(c);
             return c;
         }
 

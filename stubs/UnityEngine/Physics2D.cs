@@ -76,15 +76,14 @@ namespace UnityEngine
         // collisions here, solid colliders are reported through the trigger messages too.
         static void Triggers()
         {
-            var live = Live().ToArray();
+            var live = Live().Select(c => (c, body: c.attachedRigidbody, box: c.bounds)).ToArray();
             var now = new Dictionary<(int, int), (Collider2D a, Collider2D b)>();
             for (int i = 0; i < live.Length; i++)
                 for (int j = i + 1; j < live.Length; j++)
                 {
-                    Collider2D a = live[i], b = live[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    var (a, ra, p) = live[i];
+                    var (b, rb, q) = live[j];
                     if ((ra == null && rb == null) || ReferenceEquals(ra, rb)) continue;
-                    Bounds p = a.bounds, q = b.bounds;
                     if (p.min.x <= q.max.x && p.max.x >= q.min.x && p.min.y <= q.max.y && p.max.y >= q.min.y)
                         now[(a.GetInstanceID(), b.GetInstanceID())] = (a, b);
                 }

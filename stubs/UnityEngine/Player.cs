@@ -114,7 +114,7 @@ namespace UnityEngine
             SceneManager.SetActive(name);
             Time.levelLoadTime = Time.time;
             Debug.Log("[Scene] loaded " + name);
-            if (sceneBuilders.TryGetValue(name, out var build)) build();
+            if (sceneBuilders.TryGetValue(name, out var build)) Build(build);
             if (op != null) op.Finish();
         }
 
@@ -127,9 +127,26 @@ namespace UnityEngine
         }
 
         static bool cloning;
+        internal static int building;
+
+        /// <summary>
+        /// Builds objects as a loaded scene holds them: the objects made inside <paramref name="build"/> get their fields
+        /// set first, then Awake and OnEnable run, parents before children, once it returns.
+        /// </summary>
+        public static void Build(Action build)
+        {
+            var known = new HashSet<GameObject>(objects);
+            building++;
+            try { build(); }
+            finally { building--; }
+            if (building > 0) return;
+            foreach (var go in objects.Where(g => !known.Contains(g) && (g.transform.parent == null || known.Contains(g.transform.parent.gameObject))).ToArray())
+                ApplyActiveChanges(ActiveStates(go).ToDictionary(kv => kv.Key, kv => false));
+        }
+
         internal static void ApplyActiveChanges(Dictionary<GameObject, bool> before)
         {
-            if (cloning) return;
+            if (cloning || building > 0) return;
             foreach (var kv in before)
             {
                 var go = kv.Key;
@@ -146,7 +163,7 @@ namespace UnityEngine
 
         internal static void Activate(Component c)
         {
-            if (!(c is MonoBehaviour b) || b.destroyed) return;
+            if (!(c is MonoBehaviour b) || b.destroyed || building > 0) return;
             if (!b.awoken) { b.awoken = true; Call(b, "Awake"); }
             if (b.enabledValue && b.gameObject.activeInHierarchy && !b.destroyed) Call(b, "OnEnable");
         }

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Logging.
+/// </summary>
+public static class Log
+{
+    public static void d(string msg)
+    {
+        Debug.Log(msg);
+    }
+}
