@@ -9,4 +9,9 @@ public static class Log
     {
         Debug.Log(msg);
     }
+
+    public static void w(string msg)
+    {
+        Debug.LogWarning(msg);
+    }
 }

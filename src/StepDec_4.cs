@@ -210,6 +210,7 @@ public class StepDec_4 : StepBase
         decorationContent.DOAnchorPosX(0, 0.3f);
         drawSprinkle.GetComponent<Collider2D>().enabled = false;
         drawvegetable.GetComponent<Collider2D>().enabled = false;
+        drawchese.GetComponent<Collider2D>().enabled = false;
         if (go.name == "cheese")
         {
             drawchese.GetComponent<Collider2D>().enabled = true;

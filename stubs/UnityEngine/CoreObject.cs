@@ -141,6 +141,12 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObjectRef = this;
+            // As Unity's serializer does, a script's serialized UnityEvent fields are never null.
+            for (var t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.GetValue(c) == null
+                        && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                        f.SetValue(c, Activator.CreateInstance(f.FieldType));
             components.Add(c);
             foreach (var req in type.GetCustomAttributes<RequireComponent>(true))
                 foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })

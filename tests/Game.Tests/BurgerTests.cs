@@ -484,6 +484,68 @@ public class BurgerTests : StepTest
         Assert.Empty(Player.Exceptions);
     }
 
+    // Decorate: pick a cheese, tap the burger to put it on, Next: the burger is captured for the eat step.
+    [Fact]
+    public void DecoratingTheBurgerCapturesItForTheEatStep()
+    {
+        var cam = MakeCamera();
+        var ui = MakeNextButtonUI<MakeHurgerUIControner>();
+        BurgerCutView.BugerURL = "BurgerScene/cutbuger/burger2_1.png";
+        BurgerCutView.BugerURL_U = "BurgerScene/cutbuger/burger2_2.png";
+        CookMeat.MeatURL = "BurgerScene/step7/meat3_4.png";
+        var prefab = Make<SpriteRenderer>("cheeseItem", null, false);
+        prefab.gameObject.AddComponent<DynamicAsset>();
+        Player.RegisterAsset("cheeseItem", prefab.gameObject);
+        var step = Make<MyStepDecoration>("Step8", null, false);
+        var t = step.transform;
+        step.iceBase = Make("iceBase", t).transform;
+        step.chocolateBase = Make("chocolateBase", t).transform;
+        step.decorationBase = Make("decorationBase", t).transform;
+        step.BugerDown = Make<SpriteRenderer>("down", step.iceBase).gameObject.AddComponent<DynamicAsset>().transform;
+        step.BugerCenter = Make<SpriteRenderer>("meat", step.iceBase).gameObject.AddComponent<DynamicAsset>().transform;
+        step.BugerUp = Make<SpriteRenderer>("up", step.iceBase, false).gameObject.AddComponent<DynamicAsset>().transform;
+        var items = Make<DecorationContainer>("items", step.chocolateBase).transform;
+        DrawItem MakeArea(string name, float y)
+        {
+            var area = MakeSprite(name, new Vector3(0, y, 0), t).gameObject.AddComponent<DrawItem>();
+            area.container = items; area.prefabName = "cheeseItem"; area.resourcePath = "BurgerScene/dec/" + name;
+            return area;
+        }
+        step.drawChesse = MakeArea("cheese", 0); step.drawMeat = MakeArea("meatArea", 1.5f); step.drawVegetable = MakeArea("veg", -1.5f);
+        step.decorationCapture = Make<ScreenCaptureRect>("capture", t);
+        step.decorationCapture.renderCamera = cam;
+        step.nextStepBaseDisplay = Make<SpriteRenderer>("eatBase");
+        step.nextStepDecorationDisplay = Make<SpriteRenderer>("eatDecoration");
+        step.eatStepBasePainter = Make<RenderTexturePainter>("basePainter");
+        step.eatStepDecorationPainter = Make<RenderTexturePainter>("decorationPainter");
+        step.decorationBar = Make<RectTransform>("bar", t);
+        step.decorationBar.gameObject.AddComponent<UnityEngine.UI.ScrollRect>().content = Make<RectTransform>("content", step.decorationBar);
+        var icon = Make("cheese_2", step.decorationBar.GetComponent<UnityEngine.UI.ScrollRect>().content);
+        Make("cheese_1", icon.transform.parent).transform.SetAsFirstSibling();
+        step.decorationContent = Make<RectTransform>("decorationContent", t);
+        step.food1 = Make("food1").transform;
+        step.ClearButton = Make<RectTransform>("clear", t);
+        step.stepeat = Make("Step9", null, false).transform;
+        step.gameObject.SetActive(true);
+        Player.Run(2f);
+        Assert.Equal("burger2_2.png", step.BugerUp.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("meat3_4.png", step.BugerCenter.GetComponent<SpriteRenderer>().sprite.name);
+
+        step.OnDecorationChesseClick(icon);
+        Tap(step.drawChesse.transform.position);
+        Assert.Equal("cheese2.png", items.GetChild(0).GetComponent<SpriteRenderer>().sprite.name);
+        ui.nextBtn.onClick.Invoke();
+        Player.Run(1.1f);
+
+        Assert.True(step.stepeat.gameObject.activeSelf);
+        Assert.False(step.gameObject.activeSelf);
+        Assert.NotNull(step.nextStepDecorationDisplay.sprite);
+        Assert.NotNull(step.eatStepBasePainter.sourceTexture);
+        Assert.Same(step.food1, items.parent.parent);
+        Assert.Null(BurgerCutView.BugerURL);
+        Assert.Empty(Player.Exceptions);
+    }
+
     static BoxCollider2D Rice(Collider2D mould) => mould.transform.GetChild(1).GetComponent<BoxCollider2D>();
 
     // A mould: 0 the wrap, 1 the rice layer (collider, DynamicAsset), 2 its particles.

@@ -465,4 +465,88 @@ public class ChickenTests : StepTest
         Assert.Equal("box1.png", SpriteName(step.box));
         Assert.Empty(Player.Exceptions);
     }
+
+    /// <summary>A drawer over the 4 x 3 nuggets at the origin: a sprite with a PolygonCollider2D fitted to it.</summary>
+    static T Area<T>(string name, Transform parent) where T : Component
+    {
+        var sr = Make<SpriteRenderer>(name, parent);
+        var food = new Texture2D(400, 300);
+        sr.sprite = Sprite.Create(food, new Rect(0, 0, 400, 300), new Vector2(0.5f, 0.5f));
+        sr.gameObject.AddComponent<PolygonCollider2D>();
+        return sr.gameObject.AddComponent<T>();
+    }
+
+    [Fact]
+    public void DecoratingWithCandySprinklesAndFruitThenNextCapturesTheNuggets()
+    {
+        MakeCamera();
+        var ui = MakeNextButtonUI<MakeChiken>();
+        Player.RegisterAsset("Candy", new GameObject("CandyPrefab", typeof(SpriteRenderer)));
+        Player.RegisterAsset("Fruit", new GameObject("FruitPrefab", typeof(SpriteRenderer), typeof(DynamicAsset)));
+        var piece = new GameObject("sprinkle", typeof(SpriteRenderer), typeof(DynamicAsset), typeof(Rigidbody2D), typeof(DropItem));
+        piece.AddComponent<BoxCollider2D>().size = Vector2.one * 0.1f;
+        Player.RegisterAsset("sprinkle", piece);
+        var step = Make<Step_Dce_Chiken>("Step_Dce_Chiken");
+        var decorations = step.decorationBase = Make<DecorationContainer>("decorationBase", step.transform).transform;
+        step.food5 = Make("food5").transform;
+        step.drawCandy = Area<DrawCandy>("drawCandy", step.transform);
+        step.drawSprinkle = Area<DrawSprinkle>("drawSprinkle", step.transform);
+        step.drawSprinkle.dropSprinklePrefab = piece.transform;
+        step.drawFruit = Area<DrawItem>("drawFruit", step.transform);
+        step.drawFruit.prefabName = "Fruit";
+        step.drawFruit.resourcePath = "chiken_nuggets/step10/fruit";
+        step.drawCandy.container = step.drawSprinkle.container = step.drawFruit.container = decorations;
+        step.decorationCapture = Make<ScreenCaptureRect>("capture");
+        step.decorationCapture.renderCamera = Camera.main;
+        step.nextStepBaseDisplay = Make<SpriteRenderer>("baseDisplay");
+        step.nextStepDecorationDisplay = Make<SpriteRenderer>("decorationDisplay");
+        step.eatStepBasePainter = Make<RenderTexturePainter>("basePainter", null, false);
+        step.eatStepDecorationPainter = Make<RenderTexturePainter>("decorationPainter", null, false);
+        step.decorationBar = Make<RectTransform>("DecorationBar");
+        step.decorationContent = Make<RectTransform>("Content", step.decorationBar);
+        step.decorationBar.gameObject.AddComponent<ScrollRect>().content = step.decorationContent;
+        step.decorationContent.gameObject.AddComponent<DisplayGameObjects>();
+        step.ClearButton = Make<RectTransform>("Clear");
+        System.Action<GameObject>[] onIcon = { step.OnCandyClick, step.OnSprinkleIconClick, step.OnDecorationFruitClick };
+        var categories = new Button[3];
+        var icons = new Button[3];
+        string[] names = { "candy", "sprinkle", "fruit" };
+        for (int i = 0; i < 3; i++)
+        {
+            var category = categories[i] = Make<Button>(names[i], ui.transform);
+            category.onClick.AddListener(() => step.OnDecorationCategoryButtonClick(category.gameObject));
+            var icon = icons[i] = Make<Button>("icon", Make(names[i] + "s", step.decorationContent).transform);
+            var handler = onIcon[i];
+            icon.onClick.AddListener(() => handler(icon.gameObject));
+        }
+        Fill(step);
+        Player.Run(1.5f);
+
+        categories[0].onClick.Invoke();
+        icons[0].onClick.Invoke();
+        Tap(new Vector3(1, 0.5f, 0));
+        Assert.Equal("candy_1", SpriteName(decorations.GetChild(0)));
+        Assert.True(ui.nextBtn.gameObject.activeSelf);
+        categories[1].onClick.Invoke();
+        icons[1].onClick.Invoke();
+        Player.Step();
+        Tap(new Vector3(0, 1, 0));
+        Player.Run(2.5f);
+        categories[2].onClick.Invoke();
+        icons[2].onClick.Invoke();
+        Tap(new Vector3(-1, 0, 0));
+        Assert.Equal(12, decorations.childCount);
+        Assert.Equal("sprinkles1.png", SpriteName(decorations.GetChild(1)));
+        Assert.Equal("fruit1.png", SpriteName(decorations.GetChild(11)));
+        ui.nextBtn.onClick.Invoke();
+        Player.Step();
+
+        Assert.Same(step.nextStepDecorationDisplay.sprite.texture, step.eatStepDecorationPainter.sourceTexture);
+        Assert.NotNull(step.eatStepBasePainter.sourceTexture);
+        Assert.Same(step.food5, decorations.parent);
+        Assert.Empty(step.food5.GetComponentsInChildren<DropItem>());
+        Assert.True(step.nextstep.gameObject.activeSelf);
+        Assert.False(step.gameObject.activeSelf);
+        Assert.Empty(Player.Exceptions);
+    }
 }

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The pizza cone scene: dough (StepMix), cone (StepPush), sauce (StepCone), decoration (StepDec_4).
@@ -382,6 +383,126 @@ public class PizzaTests : StepTest
         DragTo(down, down);
         Assert.Equal("cone_sauce3.png", Pic(step.coneJam1));
         Assert.False(step.coneJam2.gameObject.activeSelf);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    // Decorating over a 2 x 2 food area at the origin: cheese, vegetable and meat drawers share it (colliders off until
+    // a category is chosen); the categories pick the page of icons and the drawer that takes taps.
+    StepDec_4 MakeDecorationStep(out Button[] categories)
+    {
+        MakeCamera();
+        ui = MakeNextButtonUI<MakePizzaCone>();
+        Player.RegisterAsset("Item", new GameObject("ItemPrefab", typeof(SpriteRenderer), typeof(DynamicAsset)));
+        var step = Make<StepDec_4>("Step4", null, false);
+        var s = step.transform;
+        var container = Make<DecorationContainer>("decorations", s).transform;
+        var food = new Texture2D(200, 200);
+        T Area<T>(string name) where T : Component
+        {
+            var sr = Make<SpriteRenderer>(name, s);
+            sr.sprite = UnityEngine.Sprite.Create(food, new Rect(0, 0, 200, 200), new Vector2(0.5f, 0.5f));
+            sr.gameObject.AddComponent<PolygonCollider2D>().enabled = false;
+            return sr.gameObject.AddComponent<T>();
+        }
+        foreach (var name in new[] { "cheese", "vegetable" })
+        {
+            var draw = Area<DrawItem>("draw" + name);
+            draw.container = container;
+            draw.resourcePath = "pizzacone/11/" + name;
+            draw.prefabName = "Item";
+            if (name == "cheese") step.drawchese = draw; else step.drawvegetable = draw;
+        }
+        step.drawSprinkle = Area<DrawSprinkle>("drawmeat");
+        step.drawSprinkle.container = container;
+        var piece = new GameObject("meat", typeof(SpriteRenderer), typeof(DynamicAsset), typeof(Rigidbody2D), typeof(DropItem));
+        piece.AddComponent<BoxCollider2D>().size = new Vector2(0.1f, 0.1f);
+        step.drawSprinkle.dropSprinklePrefab = piece.transform;
+        step.decorationCapture = Make<ScreenCaptureRect>("capture", s);
+        step.decorationCapture.renderCamera = Camera.main;
+        step.nextStepBaseDisplay = Make<SpriteRenderer>("baseDisplay");
+        step.nextStepDecorationDisplay = Make<SpriteRenderer>("decorationDisplay");
+        step.eatStepBasePainter = Make<RenderTexturePainter>("basePainter", null, false);
+        step.eatStepDecorationPainter = Make<RenderTexturePainter>("decorationPainter", null, false);
+        step.iceBase = T("iceBase", s, true);
+        step.chocolateBase = T("chocolateBase", s, true);
+        step.decorationBase = container;
+        step.pizza = T("pizza", s, true);
+        step.chees = T("chees", s, true);
+        Add<SpriteRenderer>(step.chees);
+        Add<DynamicAsset>(step.chees);
+        step.cuozi = T("cuozi", s, true);
+        step.ClearButton = Make<RectTransform>("Clear", s);
+        step.food4 = T("food4", null, true);
+        step.foodDone = T("foodDone", s, true);
+        step.LastStep = T("Step3", null, true);
+        step.NextStep = T("Step5", null);
+        step.decorationBar = Make<RectTransform>("DecorationBar", null, false);
+        step.decorationContent = Make<RectTransform>("Content", step.decorationBar);
+        step.decorationBar.gameObject.AddComponent<ScrollRect>().content = step.decorationContent;
+        step.decorationContent.gameObject.AddComponent<DisplayGameObjects>();
+        System.Action<GameObject>[] onIcon = { step.OndrawcheseIconClick, step.OndrawvegetableIconClick, step.OnSprinkleIconClick };
+        var bar = T("Categories", null, true);
+        categories = new Button[3];
+        foreach (var (name, p) in new[] { ("cheese", 0), ("vegetable", 1), ("meat", 2) })
+        {
+            var page = T(name + "s", step.decorationContent, true);
+            for (int i = 1; i <= 3; i++)
+            {
+                var icon = Make<Button>(name + i, page);
+                icon.onClick.AddListener(() => onIcon[p](icon.gameObject));
+            }
+            var button = categories[p] = Make<Button>(name, bar);
+            button.onClick.AddListener(() => step.OnDecorationCategoryButtonClick(button.gameObject));
+        }
+        step.gameObject.SetActive(true);
+        Player.Run(1.5f);
+        return step;
+    }
+
+    static void Choose(StepDec_4 step, Button[] categories, int category, int icon)
+    {
+        categories[category].onClick.Invoke();
+        step.decorationContent.GetChild(category).GetChild(icon - 1).GetComponent<Button>().onClick.Invoke();
+    }
+
+    [Fact]
+    public void CheeseVegetablesAndMeatGoOnByTapsAndNextCapturesThePizzaForTheEatStep()
+    {
+        var step = MakeDecorationStep(out var categories);
+        var pieces = step.decorationBase;
+        Choose(step, categories, 0, 2);
+        Assert.Equal("cheese0_2.png", Pic(step.chees));
+        Tap(new Vector3(0.5f, 0.5f));
+        Assert.Equal("cheese2.png", Pic(pieces.GetChild(0)));
+        Assert.True(ui.nextBtn.gameObject.activeSelf);
+        Choose(step, categories, 1, 3);
+        Tap(new Vector3(-0.5f, 0));
+        Assert.Equal("vegetable3.png", Pic(pieces.GetChild(1)));
+        Choose(step, categories, 2, 1);
+        Tap(new Vector3(0, 0.5f));
+        Player.Run(2f);
+        Assert.Equal(12, pieces.childCount);
+
+        Next();
+        Assert.NotNull(step.nextStepBaseDisplay.sprite);
+        Assert.Same(step.nextStepDecorationDisplay.sprite.texture, step.eatStepDecorationPainter.sourceTexture);
+        Assert.NotNull(step.eatStepBasePainter.sourceTexture);
+        Assert.Same(step.food4, pieces.parent);
+        Assert.Empty(pieces.GetComponentsInChildren<DropItem>());
+        Assert.True(Tobox.IsDisPlaySave);
+        Assert.True(step.NextStep.gameObject.activeSelf && !step.LastStep.gameObject.activeSelf);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void OnlyTheDrawerOfTheChosenCategoryTakesTaps()
+    {
+        var step = MakeDecorationStep(out var categories);
+        Choose(step, categories, 0, 1);
+        Choose(step, categories, 1, 2);
+        Tap(Vector3.zero);
+        Assert.Equal(1, step.decorationBase.childCount);
+        Assert.Equal("vegetable2.png", Pic(step.decorationBase.GetChild(0)));
         Assert.Empty(Player.Exceptions);
     }
 }
