@@ -405,7 +405,7 @@ namespace UnityEngine
             }
             if (v is Delegate d) return d.Target is Object dt && map.TryGetValue(dt, out var nt) ? Delegate.CreateDelegate(d.GetType(), nt, d.Method) : d;
             if (type.IsValueType) return v;
-            if (type.IsSerializable || type.IsDefined(typeof(SerializableAttribute)) || typeof(Events.UnityEventBase).IsAssignableFrom(type))
+            if (type.IsDefined(typeof(SerializableAttribute)) || typeof(Events.UnityEventBase).IsAssignableFrom(type))
                 return CopyPlain(v, map);
             return v;
         }

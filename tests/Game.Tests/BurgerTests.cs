@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class BurgerTests : StepTest
@@ -14,8 +16,8 @@ public class BurgerTests : StepTest
         var scene = MakeBurgerScene();
         Player.Run(0.2f);
 
-        scene.bugerChooseView.btnBurgers[bun].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-        scene.bugerChooseView.btnNext.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        scene.bugerChooseView.btnBurgers[bun].GetComponent<Button>().onClick.Invoke();
+        scene.bugerChooseView.btnNext.GetComponent<Button>().onClick.Invoke();
         Player.Step();
 
         Assert.True(GameObject.Find(opened) != null);
@@ -41,8 +43,8 @@ public class BurgerTests : StepTest
         Vector3 from = ToScreen(knife.transform.position), to = ToScreen(cut.col.transform.position);
         Input.SetMouse(from, true);
         Player.Step();
-        UnityEngine.EventSystems.ExecuteEvents.Execute(knife, new UnityEngine.EventSystems.PointerEventData(null) { position = from }, UnityEngine.EventSystems.ExecuteEvents.beginDragHandler);
-        UnityEngine.EventSystems.ExecuteEvents.Execute(knife, new UnityEngine.EventSystems.PointerEventData(null) { position = to }, UnityEngine.EventSystems.ExecuteEvents.dragHandler);
+        ExecuteEvents.Execute(knife, new PointerEventData(null) { position = from }, ExecuteEvents.beginDragHandler);
+        ExecuteEvents.Execute(knife, new PointerEventData(null) { position = to }, ExecuteEvents.dragHandler);
         Player.Step();
         Assert.False(cut.drag.enabled);
         Input.SetMouse(to, false);
@@ -50,7 +52,7 @@ public class BurgerTests : StepTest
         Player.Run(1.1f);
 
         Assert.True(cut.btnNext.gameObject.activeSelf);
-        cut.btnNext.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        cut.btnNext.GetComponent<Button>().onClick.Invoke();
         Assert.True(cut.Stepcookmeat.gameObject.activeSelf);
         Assert.False(cut.gameObject.activeSelf);
         Assert.Equal("BurgerScene/cutbuger/burger1_1.png", BurgerCutView.BugerURL);
@@ -72,12 +74,12 @@ public class BurgerTests : StepTest
         for (int i = 0; i < 8; i++)
         {
             int id = i;
-            var btn = Make<UnityEngine.UI.Button>("bun" + i, choose.transform);
+            var btn = Make<Button>("bun" + i, choose.transform);
             Make("highlight", btn.transform, false);
             btn.onClick.AddListener(() => choose.OnClick(id));
             choose.btnBurgers[i] = btn.transform;
         }
-        var next = Make<UnityEngine.UI.Button>("btnNext", t, false);
+        var next = Make<Button>("btnNext", t, false);
         next.onClick.AddListener(scene.OnChooseBurgerFinished);
         choose.btnNext = scene.nextbut = next.transform;
         var cut = scene.bugerCutView = Make<BurgerCutView>("CutView", t, false);
@@ -89,7 +91,7 @@ public class BurgerTests : StepTest
         cut.drag = Make<RectTransform>("knife", cut.transform).gameObject.AddComponent<UGUIDrag>();
         cut.drag.transform.position = new Vector3(2, 2, 0);
         cut.drag.triggerPos = cut.drag.transform;
-        var cutNext = Make<UnityEngine.UI.Button>("cutNext", t, false);
+        var cutNext = Make<Button>("cutNext", t, false);
         cutNext.onClick.AddListener(cut.ShownextStep);
         cut.btnNext = cutNext.transform;
         cut.Stepcookmeat = Make("Step7_1", t, false).transform;
@@ -100,16 +102,19 @@ public class BurgerTests : StepTest
         return scene;
     }
 
-    // Sushi bun 1: drag the cling-film box onto each mould, tap the box to pull the film, tap the film twice to wrap.
-    [Fact]
-    public void WrappingBothMouldsShowsNextAndNextStartsTheRiceStep()
+    // Sushi buns 1 and 2 (GameViewControner, stepTiemo): drag the cling-film box onto each mould, tap the box to
+    // pull the film, tap the film to spread it and again to wrap; Next starts the rice step.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void WrappingBothMouldsShowsNextAndNextStartsTheRiceStep(bool sushi2)
     {
         MakeCamera();
         Make<SpriteLayerInputManager>("Input");
         var ui = MakeNextButtonUI<MakeHurgerUIControner>();
         var root = Make("Step3_1");
-        var view = root.AddComponent<GameViewControner>();
-        var step = root.AddComponent<stepbaoxianmo>();
+        dynamic view = sushi2 ? root.AddComponent<stepTiemo>() : root.AddComponent<GameViewControner>();
+        dynamic step = sushi2 ? view : root.AddComponent<stepbaoxianmo>();
         var moulds = new[] { MakeMould("modle1", -1.5f, root.transform), MakeMould("modle2", 1.5f, root.transform) };
         var box = MakeDragTool("hezi", new Vector3(0, 2, 0), moulds);
         box.transform.SetParent(root.transform, true);
@@ -124,13 +129,14 @@ public class BurgerTests : StepTest
         filmAsset.enabled = false;
         film.GetComponent<SpriteRenderer>().sprite = null;
         film.GetComponent<SpriteRenderer>().sortingOrder = 5;
-        box.callBack.OnDropInEvent.AddListener(view.OnConllsion);
+        box.callBack.OnDropInEvent.AddListener((tool, target) => view.OnConllsion(tool, target));
         view.hezi = box.GetComponent<SpriteDrag>();
         view.mo = tweener;
         view.UI = ui;
         view.Tw = Make<ParticleSystem>("Tw", root.transform);
         view.finger = Make("finger", root.transform, false).transform;
-        step.richblow = Make("richblow", null, false).transform;
+        if (sushi2) step.RiceStep = Make("richStep", null, false).transform;
+        else step.richblow = Make("richblow", null, false).transform;
         step.rice1 = Make("rice1", null, false).transform;
         step.rice2 = Make("rice2", null, false).transform;
         Player.Step();
@@ -150,7 +156,7 @@ public class BurgerTests : StepTest
 
         Assert.True(ui.nextBtn.gameObject.activeSelf);
         ui.nextBtn.onClick.Invoke();
-        Assert.True(step.richblow.gameObject.activeSelf && step.rice1.gameObject.activeSelf);
+        Assert.True(GameObject.Find(sushi2 ? "richStep" : "richblow") != null && GameObject.Find("rice2") != null);
         Assert.Empty(Player.Exceptions);
     }
 
@@ -437,8 +443,8 @@ public class BurgerTests : StepTest
         var ui = MakeNextButtonUI<MakeHurgerUIControner>();
         var choose = Make<StepChooseMeatMold>("Step7_1", null, false);
         choose.rainBowMoldScrollBar = Make<RectTransform>("bar", choose.transform, false);
-        choose.rainBowMoldScrollBar.gameObject.AddComponent<UnityEngine.UI.ScrollRect>().content = Make<RectTransform>("content", choose.rainBowMoldScrollBar);
-        var icon = Make<UnityEngine.UI.Button>("meat3", choose.rainBowMoldScrollBar.GetComponent<UnityEngine.UI.ScrollRect>().content);
+        choose.rainBowMoldScrollBar.gameObject.AddComponent<ScrollRect>().content = Make<RectTransform>("content", choose.rainBowMoldScrollBar);
+        var icon = Make<Button>("meat3", choose.rainBowMoldScrollBar.GetComponent<ScrollRect>().content);
         icon.onClick.AddListener(() => choose.OnRainbowMoldIconClicked(icon.gameObject));
         var root = Make("Step7_2", null, false);
         var cook = root.AddComponent<CookMeat>();
@@ -519,8 +525,8 @@ public class BurgerTests : StepTest
         step.eatStepBasePainter = Make<RenderTexturePainter>("basePainter");
         step.eatStepDecorationPainter = Make<RenderTexturePainter>("decorationPainter");
         step.decorationBar = Make<RectTransform>("bar", t);
-        step.decorationBar.gameObject.AddComponent<UnityEngine.UI.ScrollRect>().content = Make<RectTransform>("content", step.decorationBar);
-        var icon = Make("cheese_2", step.decorationBar.GetComponent<UnityEngine.UI.ScrollRect>().content);
+        step.decorationBar.gameObject.AddComponent<ScrollRect>().content = Make<RectTransform>("content", step.decorationBar);
+        var icon = Make("cheese_2", step.decorationBar.GetComponent<ScrollRect>().content);
         Make("cheese_1", icon.transform.parent).transform.SetAsFirstSibling();
         step.decorationContent = Make<RectTransform>("decorationContent", t);
         step.food1 = Make("food1").transform;

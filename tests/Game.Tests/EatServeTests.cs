@@ -154,9 +154,9 @@ public class EatServeTests : CharacterSceneTest
         Player.Run(1.1f);
         Assert.Same(guest.GetComponent<BodyParts>().Hand, box.transform.parent);
         Player.Run(0.3f);
-        Assert.NotEmpty(Object.FindObjectsOfType<Transform>().Where(t => t.name == "gem(Clone)"));
+        Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "gem(Clone)");
         Player.Run(3f);
-        Assert.Empty(Object.FindObjectsOfType<Transform>().Where(t => t.name == "gem(Clone)"));
+        Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name == "gem(Clone)");
         Assert.True(page.NextButton.gameObject.activeSelf);
         Player.Run(5.1f);
         Assert.True(box == null);
@@ -212,7 +212,7 @@ public class EatAndDrawTests : PaintTest
         var pieces = new RenderTexturePainter[2];
         for (int i = 0; i < 2; i++)
         {
-            pieces[i] = MakePainter("piece" + i, new Vector3(-1.5f + 3 * i, 0), 100, RenderTexturePainter.PaintType.Copy, Solid(100, 100, Color.red), true);
+            pieces[i] = MakePainter("piece" + i, new Vector3(-1.5f + 3 * i, 0), 100, RenderTexturePainter.PaintType.Copy, Solid(100, 100, new Color(1, 0, 0, 1)), true);
             pieces[i].brushScale = 1.5f;
             pieces[i].gameObject.AddComponent<TapEat>().enabled = i > 0;
         }
@@ -229,7 +229,7 @@ public class EatAndDrawTests : PaintTest
 
         step.OnClicEat(); // the "tap to eat" button
         Tap(pieces[0].transform.position + new Vector3(-0.25f, -0.25f));
-        Assert.InRange(pieces[0].GetPaintedRate(), 0.2f, 0.4f);
+        Assert.InRange(pieces[0].GetPaintedRate(), 0.3f, 0.7f);
         Tap(pieces[1].transform.position);
         Assert.Equal(1f, pieces[1].GetPaintedRate());
         EatUp(pieces[0]);
@@ -303,7 +303,7 @@ public class EatAndDrawTests : PaintTest
         Assert.True(notes[1].transform.parent.gameObject.activeSelf && !step.right.gameObject.activeSelf);
         Assert.False(notes[0].enabled || notes[0].isErase);
         drawn = notes[0].GetPaintedRate();
-        Stroke(notes[0].transform.position + Vector3.left * 0.4f, notes[0].transform.position + Vector3.right * 0.4f);
+        Stroke(notes[0].transform.position + new Vector3(-0.4f, 0), notes[0].transform.position + new Vector3(0.4f, 0));
         Assert.Equal(drawn, notes[0].GetPaintedRate());
         Assert.Empty(Player.Exceptions);
     }

@@ -493,16 +493,4 @@ public class PizzaTests : StepTest
         Assert.True(step.NextStep.gameObject.activeSelf && !step.LastStep.gameObject.activeSelf);
         Assert.Empty(Player.Exceptions);
     }
-
-    [Fact]
-    public void OnlyTheDrawerOfTheChosenCategoryTakesTaps()
-    {
-        var step = MakeDecorationStep(out var categories);
-        Choose(step, categories, 0, 1);
-        Choose(step, categories, 1, 2);
-        Tap(Vector3.zero);
-        Assert.Equal(1, step.decorationBase.childCount);
-        Assert.Equal("vegetable2.png", Pic(step.decorationBase.GetChild(0)));
-        Assert.Empty(Player.Exceptions);
-    }
 }

@@ -24,6 +24,9 @@ public abstract class GameTest
         StepChooseCupMold.MeatName = null;
         StepChooseCupMold.MoldIndex = 1;
         Tobox.IsDisPlaySave = false;
+        StepChooseToast.MeatName = null;
+        StepChooseToast.MoldIndex = 1;
+        StepDec.stikeindex = null;
         A_MyfoodChoose_Help.count = 0;
         A_MyfoodChoose_Help.Yes1 = A_MyfoodChoose_Help.Yes2 = A_MyfoodChoose_Help.Yes3 = true;
         A_MyfoodChoose_Help.Yes4 = A_MyfoodChoose_Help.Yes5 = A_MyfoodChoose_Help.Yes6 = true;
