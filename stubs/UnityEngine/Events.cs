@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityAction; listeners added in code stand for persistent ones too.
+// Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityAction; AddPersistentListener stands for the listeners a scene wires.
 using System;
 using System.Collections.Generic;
 
@@ -15,11 +15,15 @@ namespace UnityEngine.Events
     {
         // Kept in a list field so that Instantiate's copy of the event gets its own list of the same listeners.
         [SerializeField] internal List<Delegate> m_Calls = new List<Delegate>();
+        [SerializeField] internal List<Delegate> m_PersistentCalls = new List<Delegate>();
 
         internal void Add(Delegate call) => m_Calls.Add(call);
         internal void Remove(Delegate call) => m_Calls.Remove(call);
         public void RemoveAllListeners() => m_Calls.Clear();
-        internal Delegate[] Calls => m_Calls.ToArray();
+        internal Delegate[] Calls { get { var all = new List<Delegate>(m_PersistentCalls); all.AddRange(m_Calls); return all.ToArray(); } }
+
+        /// <summary>Host API (not Unity's): a listener as a scene wires it; RemoveAllListeners keeps it, as in Unity.</summary>
+        public void AddPersistentListener(Delegate call) => m_PersistentCalls.Add(call);
     }
 
     [Serializable]

@@ -76,7 +76,7 @@ public class EatServeTests : CharacterSceneTest
         choose.mynext = (RectTransform)myNext.transform;
         choose.food1 = foods[0]; choose.food2 = foods[1]; choose.food3 = foods[2];
         choose.food4 = foods[3]; choose.food5 = foods[4]; choose.food6 = foods[5];
-        Make<Char_Next>("CharUI");
+        page.NextButton.onClick.AddPersistentListener((UnityEngine.Events.UnityAction)Make<Char_Next>("CharUI").Playbutton);
     }
 
     [Fact]
@@ -133,8 +133,6 @@ public class EatServeTests : CharacterSceneTest
         CharacterSceneScript.CurrentFood = food;
         Player.RegisterScene("Character", BuildServeScene);
         Player.LoadFirstScene("Character");
-        // the scene's persistent listener on Next (Unity's RemoveAllListeners in Awake keeps it)
-        page.NextButton.onClick.AddListener(Object.FindObjectOfType<Char_Next>().Playbutton);
         Player.Run(1.5f);
 
         choose.OnClickfood("1");

@@ -30,6 +30,10 @@ public abstract class GameTest
         A_MyfoodChoose_Help.count = 0;
         A_MyfoodChoose_Help.Yes1 = A_MyfoodChoose_Help.Yes2 = A_MyfoodChoose_Help.Yes3 = true;
         A_MyfoodChoose_Help.Yes4 = A_MyfoodChoose_Help.Yes5 = A_MyfoodChoose_Help.Yes6 = true;
+        BurgerCutView.BugerURL = BurgerCutView.BugerURL_U = CookRice.sushi1URL = CookMeat.MeatURL = null;
+        BurgerScene.Issushi2 = BurgerScene.Issushi3 = CharacterSceneScript.Buger = CharacterSceneScript.ISsushi2 = false;
+        StepChooseMeatMold.MeatName = null;
+        StepChooseMeatMold.MoldIndex = 1;
     }
 
     protected static GameObject Make(string name, Transform parent = null, bool active = true)
