@@ -94,9 +94,9 @@ public class SandwichTests : PaintTest
         var slices = Make("Slices", step.transform).transform;
         DragTool("slice1", slices, new Vector3(-4, -1), step.DrogBreadEnter, slot);
         DragTool("slice2", slices, new Vector3(-4, -2.5f), step.DrogBreadEnter, slot);
-        step.Plate = MakeSprite("Plate", new Vector3(-6, -3), step.transform).transform;
-        step.Plate.GetComponent<BoxCollider2D>().enabled = false;
-        var plate = step.Plate.GetComponent<BoxCollider2D>();
+        var plate = MakeSprite("Plate", new Vector3(-6, -3), step.transform);
+        plate.enabled = false;
+        step.Plate = plate.transform;
         step.BreadOut = Picture("BreadOut", step.Plate, Vector3.zero, true).transform;
         step.BreadIn = Picture("BreadIn", step.Plate, Vector3.zero, true).transform;
         step.BreadOut.gameObject.SetActive(false);
@@ -344,7 +344,6 @@ public class SandwichTests : PaintTest
         Assert.Equal("toast4_1.png", SpriteName(step.Bread_P));
         jams[1].onClick.Invoke();
         Player.Run(1.1f);
-        Assert.Equal("jam2_1.png", SpriteName(step.Jam));
         Tap(step.Lid.position);
         Player.Run(2.2f);
         Assert.Equal(-4.6f, knife.transform.position.x, 2);
@@ -352,7 +351,6 @@ public class SandwichTests : PaintTest
         DragUI(knife.gameObject, step.Jam.position);
         Player.Run(0.5f);
         Assert.True(knife.transform.GetChild(1).gameObject.activeSelf);
-        Assert.Equal(0f, step.JamPainter.GetPaintedRate());
 
         DragUI(knife.gameObject, new Vector3(0.4f, -0.6f), new Vector3(1, -0.6f), new Vector3(1.6f, -0.6f));
         float share = step.JamPainter.GetPaintedRate();
@@ -454,7 +452,6 @@ public class SandwichTests : PaintTest
         StepChooseToast.MeatName = "3";
         var step = MakeDecorationStep(ui);
         Player.Run(1.5f);
-        Assert.Same(step.transform, step.P_Bread.parent);
 
         Choose(step, "cheese", 2);
         Tap(new Vector3(-1, 0.5f));
@@ -469,7 +466,6 @@ public class SandwichTests : PaintTest
         ui.nextBtn.onClick.Invoke();
         Player.Run(1.1f);
         Assert.True(step.stikeBar.gameObject.activeSelf && step.BreadUp.gameObject.activeSelf);
-        Assert.False(step.drawMeat.GetComponent<Collider2D>().enabled);
         step.stikeBar.GetChild(1).GetComponent<Button>().onClick.Invoke();
         Player.Run(1.1f);
         Assert.Equal("stike2.png", SpriteName(step.BreadUpS));

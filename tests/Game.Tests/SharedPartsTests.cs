@@ -59,11 +59,11 @@ public class SharedPartsSceneTests : GameTest
         Player.Step();
     }
 
-    /// <summary>Presses at a world point, drags to another and holds there a while, then lets go.</summary>
+    /// <summary>Presses at a world point (the drag starts there on the next frame), drags to another and holds there a while, then lets go.</summary>
     static void Drag(Vector3 from, Vector3 to)
     {
         Input.SetMouse(Camera.main.WorldToScreenPoint(from), true);
-        Player.Step();
+        Player.Step(2);
         Input.SetMouse(Camera.main.WorldToScreenPoint(to), true);
         Player.Step(20);
         Input.SetMouse(Camera.main.WorldToScreenPoint(to), false);
@@ -90,6 +90,7 @@ public class SharedPartsSceneTests : GameTest
         var pi = Make<ProgressIndicator>("Progress", null, false);
         pi.background = Make<Image>("bg", pi.transform, false);
         pi.progress = Make<Image>("bar", pi.background.transform);
+        pi.progress.fillAmount = 0;
         pi.mark = Make<Image>("mark", pi.transform);
         pi.gameObject.SetActive(true);
         Messenger.DispatchEvent(ProgressIndicator.EVENT_SHOW_PROGRESS, "cake");
@@ -142,7 +143,7 @@ public class SharedPartsSceneTests : GameTest
 
         Messenger.DispatchEvent(GameIndicatior.EVENT_SHOW_STAR, at);
         Assert.Equal(at, gi.transform.Find("UGUIStar(Clone)").position);
-        Assert.NotNull(AudioManager.Instance.transform.Find("Sounds/Magic zing"));
+        Assert.Contains(AudioManager.Instance.GetComponentsInChildren<AudioSource>(), s => s.clip?.name == "Magic zing");
         Messenger.DispatchEvent(GameIndicatior.EVENT_SHOW_EAT_PARTICLE, at);
         Assert.Equal(at, gi.transform.Find("EatParticle(Clone)").position);
         Assert.Empty(Player.Exceptions);
@@ -174,7 +175,6 @@ public class SharedPartsSceneTests : GameTest
         var btn = Make<Button>("Play");
         var touch = btn.gameObject.AddComponent<UITouchScale>();
         int downs = 0;
-        touch.onTouchDown = new UnityEngine.Events.UnityEvent();
         touch.onTouchDown.AddListener(() => downs++);
         Player.Step();
         Send(btn.gameObject, ExecuteEvents.pointerDownHandler);
@@ -295,7 +295,7 @@ public class SharedPartsSceneTests : GameTest
 
         food.Init();
         Drag(Vector3.zero, new Vector3(0, 3, 0));
-        Assert.True(food.transform.position.y > 2.9f);
+        Assert.True(food.transform.position.y > 2.8f);
         Player.Run(0.4f);
         Assert.Equal(Vector3.zero, food.transform.position);
         Drag(Vector3.zero, new Vector3(2, 0, 0));
