@@ -15,15 +15,6 @@ public class OpeningTests : GameTest
         return view;
     }
 
-    static string CaptureLog(Action run)
-    {
-        var old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { run(); } finally { Console.SetOut(old); }
-        return log.ToString();
-    }
-
     [Fact]
     public void LaunchAppliesFrameRateSavedAudioAndBackgroundVolume()
     {

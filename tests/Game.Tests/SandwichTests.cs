@@ -42,26 +42,13 @@ public class SandwichTests : PaintTest
         Player.Step();
     }
 
-    // A bar with a scrolling list of icon buttons that call the handler with the icon, as the scene wires them.
-    static Button[] IconBar(RectTransform bar, System.Action<GameObject> onClick, params string[] names)
-    {
-        bar.gameObject.AddComponent<ScrollRect>().content = Make<RectTransform>("Content", bar);
-        var icons = new Button[names.Length];
-        for (int i = 0; i < names.Length; i++)
-        {
-            var icon = icons[i] = Make<Button>(names[i], bar.GetComponent<ScrollRect>().content);
-            icon.onClick.AddListener(() => onClick(icon.gameObject));
-        }
-        return icons;
-    }
-
     [Fact]
     public void TappingAToastKeepsItAndNextShowsTheToasterStep()
     {
         var ui = MakeNextButtonUI<MakeBreadController>();
         var step = Make<StepChooseToast>("ChooseToast");
         step.rainBowMoldScrollBar = Make<RectTransform>("ToastBar", null, false);
-        var toasts = IconBar(step.rainBowMoldScrollBar, step.OnRainbowMoldIconClicked, "icon1", "icon2", "icon3");
+        var toasts = MakeIconBar(step.rainBowMoldScrollBar, step.OnRainbowMoldIconClicked, "icon1", "icon2", "icon3");
         step.CookMeat = Make("RoastStep", null, false).transform;
         Player.Run(1f);
         Assert.True(step.rainBowMoldScrollBar.gameObject.activeSelf);
@@ -312,7 +299,7 @@ public class SandwichTests : PaintTest
         step.BUG = Hidden("BUG", step.transform).transform;
         step.NextStep = Hidden("DecorateStep", null).transform;
         step.JamChooseBar = Make<RectTransform>("JamBar", canvas.transform);
-        var jams = IconBar(step.JamChooseBar, step.ChoseJam, "jam1", "jam2", "jam3");
+        var jams = MakeIconBar(step.JamChooseBar, step.ChoseJam, "jam1", "jam2", "jam3");
         step.Over = Make<ParticleSystem>("Sparkles", step.transform);
         step.Jamprogressbar = Make("Stars", step.transform).transform;
         step.Jamprogressstar1 = Make("star1", step.Jamprogressbar).transform;

@@ -17,15 +17,6 @@ public class ScenesTests : GameTest
 
     static bool Heard(string path) => AudioManager.Instance.GetComponentsInChildren<AudioSource>().Any(s => s.name == path);
 
-    static string CaptureLog(Action run)
-    {
-        var old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { run(); } finally { Console.SetOut(old); }
-        return log.ToString();
-    }
-
     static ToolIconButton MakeIcon(Transform list, bool active = true)
     {
         var icon = Make<ToolIconButton>("Icon", list, active);

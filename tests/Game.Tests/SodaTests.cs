@@ -13,19 +13,6 @@ public class SodaTests : StepTest
         else ExecuteEvents.Execute(c.gameObject, new PointerEventData(null), ExecuteEvents.pointerUpHandler);
     }
 
-    // A bar with a scrolling list; each icon's button calls the handler with the icon, as the scene wires it.
-    static Button[] MakeIconBar(RectTransform bar, System.Action<GameObject> onClick, params string[] names)
-    {
-        bar.gameObject.AddComponent<ScrollRect>().content = MakeRect("Content", bar);
-        var icons = new Button[names.Length];
-        for (int i = 0; i < names.Length; i++)
-        {
-            var icon = icons[i] = Make<Button>(names[i], bar.GetComponent<ScrollRect>().content);
-            icon.onClick.AddListener(() => onClick(icon.gameObject));
-        }
-        return icons;
-    }
-
     [Fact]
     public void TappingACupKeepsItAndNextMovesOnWhileTheBarLeaves()
     {

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -47,6 +48,16 @@ public abstract class GameTest
     protected static T Make<T>(string name, Transform parent = null, bool active = true) where T : Component
         => Make(name, parent, active).AddComponent<T>();
 
+    /// <summary>What the game logs to standard output while <paramref name="run"/> runs.</summary>
+    protected static string CaptureLog(Action run)
+    {
+        var old = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { run(); } finally { Console.SetOut(old); }
+        return log.ToString();
+    }
+
     protected static Camera MakeCamera()
     {
         var cam = Make<Camera>("Main Camera");
@@ -87,6 +98,19 @@ public abstract class StepTest : GameTest
         var listener = col.gameObject.AddComponent<SpriteDragHoverListener>();
         listener.specifiedTargets = targets;
         return listener;
+    }
+
+    // A bar with a scrolling list; each icon's button calls the handler with the icon, as the scene wires it.
+    protected static Button[] MakeIconBar(RectTransform bar, System.Action<GameObject> onClick, params string[] names)
+    {
+        bar.gameObject.AddComponent<ScrollRect>().content = Make<RectTransform>("Content", bar);
+        var icons = new Button[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            var icon = icons[i] = Make<Button>(names[i], bar.GetComponent<ScrollRect>().content);
+            icon.onClick.AddListener(() => onClick(icon.gameObject));
+        }
+        return icons;
     }
 
     protected static Vector3 ToScreen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
