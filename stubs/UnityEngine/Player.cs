@@ -341,7 +341,7 @@ namespace UnityEngine
             if (src is RectTransform) go.AddComponent<RectTransform>();
             var t = go.transform;
             map[src.gameObject] = go; map[src] = t;
-            CopyFields(src, t, map, true);
+            CopyFields(src, t, map);
             foreach (var c in src.gameObject.components)
             {
                 if (c is Transform) continue;
@@ -364,14 +364,13 @@ namespace UnityEngine
 
         static bool IsStubType(Type t) => t.Assembly == typeof(Player).Assembly;
 
-        static void CopyFields(object src, object dst, Dictionary<object, object> map, bool transformOnly = false)
+        static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             for (var t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
                 bool stub = IsStubType(t);
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly && !stub) continue;
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     if (t == typeof(Transform) && (f.Name == "children" || f.Name == "parentRef")) continue;
@@ -379,7 +378,6 @@ namespace UnityEngine
                     if (f.IsInitOnly) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map));
                 }
-                if (transformOnly && t == typeof(Transform)) break;
             }
         }
 
