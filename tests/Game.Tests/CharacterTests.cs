@@ -7,9 +7,13 @@ public class CharacterTests : CharacterSceneTest
 {
     CharacterSceneScript page;
 
-    void Enter()
+    void Enter(bool charactersHidden = false)
     {
-        Player.RegisterScene("Character", () => page = MakeCharacterScene());
+        Player.RegisterScene("Character", () =>
+        {
+            page = MakeCharacterScene();
+            if (charactersHidden) foreach (var who in new[] { page.boy, page.girl1, page.girl2, page.girl3 }) who.gameObject.SetActive(false);
+        });
         Player.LoadFirstScene("Character");
         Player.Run(1f);
     }
@@ -144,8 +148,10 @@ public class CharacterTests : CharacterSceneTest
         File.WriteAllBytes(saved, new Texture2D(64, 48).EncodeToJPG());
         PlayerPrefs.SetString("photo_info", "," + saved + "," + Path.Combine(DataPath, "gone.jpg") + ",");
 
-        Enter();
+        Enter(charactersHidden: true);
 
+        Assert.True(page.girl3.gameObject.activeSelf);
+        Assert.False(page.Desk.gameObject.activeSelf);
         Assert.Equal(new Vector2(64, 48), new Vector2(FaceOf(page.girl1).width, FaceOf(page.girl1).height));
         Assert.False(HairOn(page.girl1));
         Assert.Null(FaceOf(page.girl2));

@@ -160,6 +160,12 @@ public class EatServeTests : CharacterSceneTest
         Assert.True(box == null);
         Assert.Equal(-10f, guest.transform.localPosition.x, 2);
 
+        Player.Run(4.1f);
+        box = GameObject.Find("MyBox(Clone)");
+        Tap(box.transform.position);
+        Player.Run(1.1f);
+        Assert.Same(page.girl1.GetComponent<BodyParts>().Hand, box.transform.parent);
+
         page.NextButton.onClick.Invoke();
         Player.Run(0.5f);
         Assert.Equal("MapScene", SceneManager.GetActiveScene().name);

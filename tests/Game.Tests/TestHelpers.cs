@@ -154,7 +154,7 @@ public abstract class CharacterSceneTest : StepTest
     /// The character scene as CharacterSceneScript reads it; call inside a scene builder. An overlay Canvas (screen
     /// pixels) holds the Home and Next buttons and the hidden portrait window (camera preview, picture, portrait frame,
     /// its buttons, the WebCamTextureHelper wired to OnInit). Characters boy, girl1, girl2, girl3 (Armature with
-    /// BodyParts: head/face_mesh, head/Face, head/hair hidden by a photo, hand) stand at x = -3, -1, 1, 3, y = -1.97,
+    /// BodyParts: head (its mesh), head/Face, head/hair hidden by a photo, hand) stand at x = -3, -1, 1, 3, y = -1.97,
     /// each with a tap slot (ClickableSlot -> OnClickAddPhoto(i)) that ColliderEventScript routes taps to. The page
     /// sits on its own RectTransform object; GlobalTouch is in the scene.
     /// </summary>
@@ -200,8 +200,7 @@ public abstract class CharacterSceneTest : StepTest
             rigs[i] = Make<Bone2D.Armature>(names[i], people.transform);
             rigs[i].transform.localPosition = new Vector3(-3 + 2 * i, -1.97f);
             var body = rigs[i].gameObject.AddComponent<BodyParts>();
-            var head = Make("head", rigs[i].transform);
-            Make<MeshRenderer>("face_mesh", head.transform);
+            var head = Make<MeshRenderer>("head", rigs[i].transform);
             body.Face = Make<SpriteRenderer>("Face", head.transform);
             body.HideParts = new[] { Make("hair", head.transform).transform };
             body.Hand = Make("hand", rigs[i].transform).transform;
