@@ -127,6 +127,7 @@ public class Steprich2 : StepBase
                 tool.transform.GetComponent<SpriteDrag>().enabled = false;
                 tool.transform.GetChild(0).gameObject.SetActive(false);
                 tool.transform.GetComponent<SpriteDrag>().BackPosition();
+                tool.transform.GetComponent<SpriteDrag>().enabled = true;
             }
         }
     }

@@ -334,7 +334,7 @@ public class BurgerTests : StepTest
             for (int k = 0; k < 3; k++) Make("part" + k, cells[i].transform);
         }
         var bowl = MakeSprite("Rice3", new Vector3(-2, 2.8f, 0), root.transform);
-        var spoon = MakeDragTool("spoon", new Vector3(2, 2.8f, 0), bowl, cells[0]);
+        var spoon = MakeDragTool("spoon", new Vector3(2, 2.8f, 0), bowl, cells[0], cells[5]);
         Make<SpriteRenderer>("rice", spoon.transform).gameObject.AddComponent<DynamicAsset>().gameObject.SetActive(false);
         spoon.callBack.OnHoverEnterEvent.AddListener(step.yaorich);
         var press = MakeDragTool("ricemachine", new Vector3(0, -3, 0), moulds);
@@ -353,7 +353,11 @@ public class BurgerTests : StepTest
         DragTo(spoon.transform.position, bowl.transform.position);
         DragTo(bowl.transform.position, cells[0].transform.position);
         Assert.Equal("bowl1_rice3.png", cells[0].GetComponent<SpriteRenderer>().sprite.name);
-        for (int i = 1; i < 6; i++) cells[i].GetComponent<DynamicAsset>().url = "BurgerScene/step4-sushi2/4-2/bowl1_rice" + i + ".png";
+        Player.Run(1f);
+        DragTo(spoon.transform.position, bowl.transform.position);
+        DragTo(bowl.transform.position, cells[5].transform.position);
+        Assert.Equal("bowl1_rice3.png", cells[5].GetComponent<SpriteRenderer>().sprite.name);
+        for (int i = 1; i < 5; i++) cells[i].GetComponent<DynamicAsset>().url = "BurgerScene/step4-sushi2/4-2/bowl1_rice" + i + ".png";
         Player.Step();
         ui.nextBtn.onClick.Invoke();
         Player.Run(1.6f);
@@ -365,7 +369,7 @@ public class BurgerTests : StepTest
             }
 
         Assert.Equal("BurgerScene/step4-sushi2/4-2/bowl3_rice3.png", cells[0].GetComponent<DynamicAsset>().url);
-        Assert.Equal("bowl3_rice5.png", cells[5].GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("bowl3_rice3.png", cells[5].GetComponent<SpriteRenderer>().sprite.name);
         ui.nextBtn.onClick.Invoke();
         Player.Run(0.6f);
         Assert.True(film.activeSelf);
