@@ -101,6 +101,7 @@ public class BurgerScene : GamePageManager
         MapScene.BackTimes++;//Burger
 
         CharacterSceneScript.ISsushi2 = false;
+        CharacterSceneScript.Buger = false;
 
         BurgerCutView.BugerURL = null;
         CookRice.sushi1URL = null;

@@ -494,7 +494,8 @@ public class BurgerTests : StepTest
         Assert.Empty(Player.Exceptions);
     }
 
-    // Decorate: pick a cheese, tap the burger to put it on, Next: the burger is captured for the eat step.
+    // Decorate: pick a cheese, tap the burger to put it on, Next: the burger is captured for the eat step; a sushi
+    // burger made next is not taken for a bun burger.
     [Fact]
     public void DecoratingTheBurgerCapturesItForTheEatStep()
     {
@@ -553,6 +554,14 @@ public class BurgerTests : StepTest
         Assert.NotNull(step.eatStepBasePainter.sourceTexture);
         Assert.Same(step.food1, items.parent.parent);
         Assert.Null(BurgerCutView.BugerURL);
+        Assert.True(CharacterSceneScript.Buger);
+
+        // The next burger is a sushi burger: the serve must not place it as a bun burger.
+        var scene = MakeBurgerScene();
+        Player.Run(0.2f);
+        scene.bugerChooseView.btnBurgers[6].GetComponent<Button>().onClick.Invoke();
+        scene.bugerChooseView.btnNext.GetComponent<Button>().onClick.Invoke();
+        Assert.False(CharacterSceneScript.Buger);
         Assert.Empty(Player.Exceptions);
     }
 
