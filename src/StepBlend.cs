@@ -286,6 +286,7 @@ public class StepBlend : StepBase
                 PushTip.gameObject.SetActive(false);
                 bowl_C_down.GetChild(0).GetComponent<DynamicAsset>().url = "chiken_nuggets/step7/chicken_chunk3.png";
                 UI.ShowNextBtn();
+                IsStartyao = false;
                 if (showVo)
                 {
                     showVo = false;

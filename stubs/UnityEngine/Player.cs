@@ -44,6 +44,7 @@ namespace UnityEngine
         /// <summary>Fresh state: destroys every object, clears scenes, assets, time and the stand-ins' statics.</summary>
         public static void Reset(string persistentDataPath = null)
         {
+            foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); pendingDestroy.Clear(); sceneBuilders.Clear(); assets.Clear();
             exceptions.Clear(); pendingScene = null;
             Time.Reset();

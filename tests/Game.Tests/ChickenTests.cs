@@ -1,3 +1,4 @@
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -339,7 +340,10 @@ public class ChickenTests : StepTest
         Shake(2.1f);
         Assert.Equal(1f, bar.fillAmount);
         Assert.Equal("chicken_chunk3.png", SpriteName(step.bowl_C_down.GetChild(0)));
+        Shake(0.5f);
         ui.nextBtn.onClick.Invoke();
+        // The Next button's own click and the step's: no more for the extra shaking.
+        Assert.Equal(2, AudioManager.Instance.GetComponentsInChildren<AudioSource>().Count(s => s.name == "Sounds/Click button"));
         Player.Step();
 
         Assert.True(step.NextStep.gameObject.activeSelf);
