@@ -350,13 +350,13 @@ public class BurgerTests : StepTest
         root.SetActive(true);
         Player.Run(2.1f);
 
-        DragTo(spoon.transform.position, bowl.transform.position);
-        DragTo(bowl.transform.position, cells[0].transform.position);
-        Assert.Equal("bowl1_rice3.png", cells[0].GetComponent<SpriteRenderer>().sprite.name);
-        Player.Run(1f);
-        DragTo(spoon.transform.position, bowl.transform.position);
-        DragTo(bowl.transform.position, cells[5].transform.position);
-        Assert.Equal("bowl1_rice3.png", cells[5].GetComponent<SpriteRenderer>().sprite.name);
+        foreach (var cell in new[] { cells[0], cells[5] })
+        {
+            DragTo(spoon.transform.position, bowl.transform.position);
+            DragTo(bowl.transform.position, cell.transform.position);
+            Assert.Equal("bowl1_rice3.png", cell.GetComponent<SpriteRenderer>().sprite.name);
+            Player.Run(1f);
+        }
         for (int i = 1; i < 5; i++) cells[i].GetComponent<DynamicAsset>().url = "BurgerScene/step4-sushi2/4-2/bowl1_rice" + i + ".png";
         Player.Step();
         ui.nextBtn.onClick.Invoke();
