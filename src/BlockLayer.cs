@@ -4,7 +4,7 @@ public class BlockLayer : MonoBehaviour
 {
     static BlockLayer m_instance;
 
-    void Start()
+    void Awake()
     {
         m_instance = this;
     }

@@ -360,7 +360,8 @@ public class CharacterSceneScript : GamePageManager
     }
 
     /// <summary>
-    /// Each save writes a new file under a fresh GUID name and then replaces the slot's path. Any
+    /// Each save writes a new file under a fresh GUID name, deletes the slot's old file and then
+    /// replaces the slot's path. Any
     /// exception is logged, and because mPaths is only updated after the write succeeds, a failed
     /// write leaves both mPaths and PlayerPrefs unchanged.
     /// </summary>
@@ -371,6 +372,7 @@ public class CharacterSceneScript : GamePageManager
             var bytes = tex.EncodeToJPG();
             var path = Path.Combine(Application.persistentDataPath, Guid.NewGuid() + ".jpg");
             File.WriteAllBytes(path, bytes);
+            if (File.Exists(mPaths[inx])) File.Delete(mPaths[inx]);
             mPaths[inx] = path;
             string apath = string.Join(",", mPaths);
             Debug.Log("path set:" + apath);
@@ -605,8 +607,8 @@ public class CharacterSceneScript : GamePageManager
 
             Vector3 s1 = next.transform.localScale;
             Vector3 s2 = prev.transform.localScale;
-            next.transform.DOScale(s1, 1.5f);
-            prev.transform.DOScale(s2, 1.5f);
+            next.transform.DOScale(s2, 1.5f);
+            prev.transform.DOScale(s1, 1.5f);
 
             Vector3 pos1 = next.transform.localPosition;
             Vector3 pos2 = prev.transform.localPosition;
@@ -921,7 +923,9 @@ public class CharacterSceneScript : GamePageManager
                 backupFood = Instantiate(CurrentFood.gameObject);
                 MybackFood = Instantiate(CurrentFood.gameObject);
                 // backupFood ends as a clone of MyBox, the object handed to the guest, while
-                // MybackFood keeps the dish copy that is placed inside the box.
+                // MybackFood keeps the dish copy that is placed inside the box; the first food
+                // clone is not used and is destroyed.
+                Destroy(backupFood);
                 backupFood = Instantiate(MyBox.gameObject);
                 CurrentFood.gameObject.SetActive(false);
                 backupFood.gameObject.SetActive(true);

@@ -90,6 +90,7 @@ public class ColliderEventScript : MonoBehaviour {
             if (!m_isDown)
             {
                 m_isDown = true;
+                eventScript = null;
                 if (checkUGUIClick && CheckMouseOnUGUI())
                 {
                     return;
@@ -123,7 +124,7 @@ public class ColliderEventScript : MonoBehaviour {
             }
 
         }
-        else if (m_isDown && Input.GetMouseButtonUp(0))
+        else if (m_isDown && !Input.GetMouseButton(0))
         {
             m_isDown = false;
 

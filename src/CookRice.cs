@@ -217,7 +217,7 @@ public class CookRice : StepBase
 				AudioManager.Instance.PlaySoundEffect("Sounds/Ding");
 			}
 		}
-		if (!(color / 255f >= 1f))
+		if (!(color / 255f >= 1f) || !ding4)
 		{
 			return;
 		}

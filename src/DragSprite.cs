@@ -290,6 +290,7 @@ public class DragSprite : MonoBehaviour
         switch (_dragType)
         {
             case DragType.BackToStart:
+            case DragType.MoveInLimitColliders:
                 //碰撞检测
                 if (limitColliders != null && limitColliders.Length > 0)
                 {
@@ -325,7 +326,6 @@ public class DragSprite : MonoBehaviour
 
                 break;
             case DragType.EndInTouchPos:
-            case DragType.MoveInLimitColliders:
                 OnMouseTouchEnd();
                 break;
         }

@@ -38,7 +38,7 @@ public class DrawCandy : MonoBehaviour
 			return;
 		}
 		Transform transform = container;
-		if (base.transform.childCount >= maxCount)
+		if (dropItems.Count >= maxCount)
 		{
 			removeFrontItem();
 		}

@@ -42,7 +42,7 @@ public class DrawItem : MonoBehaviour
 			return;
 		}
 		Transform transform = container;
-		if (base.transform.childCount >= maxCount)
+		if (dropItems.Count >= maxCount)
 		{
 			removeFrontItem();
 		}
@@ -92,7 +92,7 @@ public class DrawItem : MonoBehaviour
 			return;
 		}
 		Transform transform = container;
-		if (base.transform.childCount >= maxCount)
+		if (dropItems.Count >= maxCount)
 		{
 			removeFrontItem();
 		}

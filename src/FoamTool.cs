@@ -126,6 +126,8 @@ public class FoamTool : BaseTool
         {
             AudioManager.Instance.StopMusicByGUID(m_dragingToolSoundId);
         }
+        m_dragingToolSoundId = null;
+        m_isMouseMoved = false;
         tool_default_Image.sprite = m_tool_default_sprite;
         if (!keepStatus)
         {
@@ -174,11 +176,12 @@ public class FoamTool : BaseTool
             m_isComplete = m_isComplete && checkRate >= addFoamCompleteRate;
         }
 
+        bool wasComplete = Progress >= 1;
         Progress = nowFoam / (allFoam * addFoamCompleteRate);
         onUsing.Invoke();
         if (Progress>=1)
         {
-           onAddComplete.Invoke(); 
+           if (!wasComplete) onAddComplete.Invoke(); 
            return;
         }
 

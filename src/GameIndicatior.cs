@@ -67,6 +67,7 @@ public class GameIndicatior : MonoBehaviour
         }
 
         var toRotation = (directionRight) ? new Vector3(0, 0, -10) : new Vector3(0, 0, 10);
+        leanIndicator.DOKill();
         leanIndicator.transform.localEulerAngles = toRotation;
         leanIndicator.transform.DOLocalRotate(new Vector3(0, 0, 20), 0.5f).SetRelative()
             .SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutQuad);

@@ -19,6 +19,10 @@ public class HomePageUIController : MonoBehaviour
 
 	void Start () 
 	{
+		m_logoPos = logo.anchoredPosition;
+		m_shopPos = btnShop.anchoredPosition;
+		m_privacyPos = btnPrivacy.anchoredPosition;
+		m_rateUsPos = btnRateus.anchoredPosition;
 	}
 
 	public void OnClickShop()

@@ -251,7 +251,7 @@ public class MakeupTool : BaseTool
             Vector2 trsfLocalPos = rtsf.InverseTransformPoint(trsf.position);
 
             List<Vector2> pointList = targetZonePointsList[i];
-            for (int j = 0; j < pointList.Count; ++j)
+            for (int j = pointList.Count - 1; j >= 0; --j)
             {
                 Vector2 p = pointList[j];
                 if (Vector2.Distance(trsfLocalPos, p) < checkDatas[i].gridSize.x * 0.01f)
@@ -268,9 +268,10 @@ public class MakeupTool : BaseTool
             totalCount += total;
         }
 
+        bool wasComplete = Progress >= 1.0f;
         Progress = (totalCount - remainingCount) / (totalCount * addFoamCompleteRate);
         onUsing.Invoke();
-        if (Progress >= 1.0f)
+        if (Progress >= 1.0f && !wasComplete)
         {
             onAddComplete.Invoke();
         }

@@ -151,7 +151,8 @@ public class MyStepDecoration : StepBase
 			decorationCapture.Capture();
 			decorationCapture.ClearAllCaptureTarget();
 			ShowDecorationBar(false);
-            StartCoroutine(callStepDone());
+            // Myfun deactivates this object, which would stop a coroutine, so the delay is a tween.
+            DOTween.Sequence().AppendInterval(0.1f).OnComplete(stepDone);
             Myfun();
                   
 		});	

@@ -37,10 +37,11 @@ public class PushMachine : MonoBehaviour {
     {
         transform.GetChild(2).GetComponent<DynamicAsset>().url="soda/2/button1.png";
         transform.GetChild(4).gameObject.SetActive(true);
-        StartCoroutine(Waterfall(transform.gameObject.name.Substring(4)));
-        // OnClickVO lets the click sound play once per press; OnhandPressUp turns it back on.
+        // OnClickVO lets the click sound and the flow animation start once per press; OnhandPressUp
+        // turns it back on and stops the animation.
         if (OnClickVO)
         {
+            StartCoroutine(Waterfall(transform.gameObject.name.Substring(4)));
             OnClickVO = false;
             AudioManager.Instance.PlaySoundEffect("Sounds/Click button");
 
@@ -66,6 +67,7 @@ public class PushMachine : MonoBehaviour {
     public void OnhandPressUp()
     {  AudioManager.Instance. StopMusicByPath ("Sounds/Pouring soda");
         OnClickVO = true;
+        StopAllCoroutines();
         // A fill that stopped at height 5 or below is halted and set to 0.01.
         if (CupWater.GetComponent<SpriteMask>().maskSize.height <= 5)
         {
@@ -82,7 +84,7 @@ public class PushMachine : MonoBehaviour {
 
     /// <summary>
     /// Shows the three flow frames for 0.1 s each, then starts itself again, so the animation
-    /// repeats while this object runs coroutines.
+    /// repeats until the handle is released.
     /// </summary>
     IEnumerator Waterfall(string i)
     {

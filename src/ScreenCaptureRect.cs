@@ -49,6 +49,8 @@ public class ScreenCaptureRect : MonoBehaviour
 	}
 
     bool scaleOnce = false;
+    // Outputs already scaled to the screen, so a later capture into them does not scale them again.
+    HashSet<Transform> m_scaledOutputs = new HashSet<Transform>();
 	public Texture2D Capture()
 	{
 		if (_captureList.Count == 0)
@@ -86,6 +88,11 @@ public class ScreenCaptureRect : MonoBehaviour
 		Texture2D tex = Capture();
 
 		Color[] pixels = tex.GetPixels();
+		// The texture is only counted here unless an output shows it.
+		if (!outPutSprite && !outPutPainter && !(outPutSprites?.Length > 0) && !(outPutPainters?.Length > 0))
+		{
+			Destroy(tex);
+		}
 
 		int alphaCnt = 0;
 
@@ -164,10 +171,11 @@ public class ScreenCaptureRect : MonoBehaviour
 
         if (outPutSprites != null) {
             Sprite s = Sprite.Create(captureTex, new Rect(0, 0, captureTex.width, captureTex.height), Vector2.one * 0.5f, 100, 0, SpriteMeshType.FullRect);
+            foreach (SpriteRenderer sprite in outPutSprites) sprite.sprite = s;
             if (!scaleOnce)
             {
                 foreach(SpriteRenderer sprite in outPutSprites) {
-                    sprite.sprite = s;
+                    if (!m_scaledOutputs.Add(sprite.transform)) continue;
                     Vector3 sc = sprite.transform.localScale;
                     sc.x *= ((float)Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;
                     sc.y *= ((float)Native2dScreenUtil.GetScreenHeight() * 100f) / Screen.height;
@@ -183,7 +191,7 @@ public class ScreenCaptureRect : MonoBehaviour
             Sprite s = Sprite.Create(captureTex, new Rect(0, 0, captureTex.width, captureTex.height), Vector2.one * 0.5f, 100, 0, SpriteMeshType.FullRect);
             outPutSprite.sprite = s;
 
-            if (!scaleOnce)
+            if (!scaleOnce && m_scaledOutputs.Add(outPutSprite.transform))
                 {
                     Vector3 sc = outPutSprite.transform.localScale;
                     sc.x *= ((float)Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;
@@ -193,11 +201,12 @@ public class ScreenCaptureRect : MonoBehaviour
         }
 
 
-        if (outPutPainters != null && !scaleOnce)
+        if (outPutPainters != null)
         {
             
             foreach (RenderTexturePainter painter in outPutPainters) {
                 painter.sourceTexture = captureTex;
+                if (scaleOnce || !m_scaledOutputs.Add(painter.transform)) continue;
                 Vector3 sc = painter.transform.localScale;
                 sc.x *= ((float)Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;
                 sc.y *= ((float)Native2dScreenUtil.GetScreenHeight() * 100f) / Screen.height;
@@ -209,7 +218,7 @@ public class ScreenCaptureRect : MonoBehaviour
         if (outPutPainter != null)
         {
              outPutPainter.sourceTexture = captureTex;
-             if (!scaleOnce)
+             if (!scaleOnce && m_scaledOutputs.Add(outPutPainter.transform))
              {
                  Vector3 sc = outPutPainter.transform.localScale;
                  sc.x *= ((float)Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;

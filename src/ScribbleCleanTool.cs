@@ -84,8 +84,9 @@ public class ScribbleCleanTool : BaseTool
                     mydata[i] = new Vector2(100000000, 1000000000);
                 }
             }
+            bool wasComplete = Progress >= 1;
             Progress = m_PaintCount / (checkData.checkPoints.Count * m_CompleteRatio);
-            if (m_PaintCount >= checkData.checkPoints.Count * m_CompleteRatio)
+            if (m_PaintCount >= checkData.checkPoints.Count * m_CompleteRatio && !wasComplete)
             {
                 onComplete.Invoke();
             }

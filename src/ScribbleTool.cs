@@ -149,8 +149,8 @@ public class ScribbleTool : BaseTool
     {
         if (!keepStatus)
         {
-            StopCoroutine(FadeOutPaintCanvas());
-            StartCoroutine(FadeOutPaintCanvas());
+            StopCoroutine("FadeOutPaintCanvas");
+            StartCoroutine("FadeOutPaintCanvas");
         }
 
         /// 切换工具时回收当前工具

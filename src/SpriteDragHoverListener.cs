@@ -154,14 +154,12 @@ public class SpriteDragHoverListener : MonoBehaviour
             {
 				callBack.OnDropInEvent.Invoke(tool, col.gameObject);
                 Debug.Log("OnDropInEvent");
-                break;
+                return;
             }
         }
-        if (cols.Length == 0)
-        {
-			callBack.OnDropOutEvent.Invoke(tool);
-            Debug.Log("OnDropOutEvent");
-        }
+        // No specified target under the drop, whether or not other colliders are there.
+        callBack.OnDropOutEvent.Invoke(tool);
+        Debug.Log("OnDropOutEvent");
     }
 
 

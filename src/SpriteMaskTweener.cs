@@ -25,7 +25,7 @@ public class SpriteMaskTweener : MonoBehaviour
 
     public void play()
     {
-        DOTween.To(getMaskRect, setMaskRect, targetRect, tweenTime).SetDelay(tweenDelay).SetEase(Ease.Linear).OnComplete(()=>
+        DOTween.To(getMaskRect, setMaskRect, targetRect, tweenTime).SetId(this).SetDelay(tweenDelay).SetEase(Ease.Linear).OnComplete(()=>
         {
             OnComplete.Invoke();
         });
@@ -33,7 +33,7 @@ public class SpriteMaskTweener : MonoBehaviour
 
     public void play(float time, Ease e = Ease.Linear)
     {
-        DOTween.To(getMaskRect, setMaskRect, targetRect, time).SetDelay(tweenDelay).SetEase(e).OnComplete(() =>
+        DOTween.To(getMaskRect, setMaskRect, targetRect, time).SetId(this).SetDelay(tweenDelay).SetEase(e).OnComplete(() =>
          {
              OnComplete.Invoke();
          });
@@ -41,7 +41,7 @@ public class SpriteMaskTweener : MonoBehaviour
 
     public void stop()
     {
-        DOTween.KillAll();
+        DOTween.Kill(this);
     }
     Rect getMaskRect()
     {

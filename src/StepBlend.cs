@@ -102,6 +102,7 @@ public class StepBlend : StepBase
         if (evt.pressObject.name=="mainech_button")
         {
             finger1.gameObject.SetActive(false);
+            Mainech_button.GetComponent<BoxCollider2D>().enabled = false;
             AudioManager.Instance.PlaySoundEffect("Sounds/Click button");
             Mainech_button.DOLocalRotate(new Vector3(0f, 0, -70), 0.5f).OnComplete(()=> 
             {

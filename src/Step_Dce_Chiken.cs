@@ -88,7 +88,8 @@ public class Step_Dce_Chiken : StepBase
 		decorationCapture.ClearAllCaptureTarget();
 			ShowDecorationBar(false);
 			
-			StartCoroutine(callStepDone());
+			// MyFun deactivates this object, which would stop a coroutine, so the delay is a tween.
+			DOTween.Sequence().AppendInterval(0.1f).OnComplete(stepDone);
 		MyFun();
 	}
 	IEnumerator callStepDone()

@@ -42,7 +42,8 @@ public class WaterCleanTool : BaseTool
 
         for (int i = 0; i < WaterItems.Length; i++) {
             Transform t = WaterItems [i];
-            if (t == null) {
+            // A spot that is already shrinking is not hit again.
+            if (t == null || DOTween.IsTweening (t)) {
                 continue;
             }
             if (Vector2.Distance (drag.dragTarget.position, t.position) < clearRadius) {
@@ -70,8 +71,9 @@ public class WaterCleanTool : BaseTool
         onUsing.Invoke ();
         // Destroyed spots read as null only after their 0.25-second shrink ends, so Progress
         // trails the hits. With 4 spots and 1 destroyed, Progress is 1 - 3/4 = 0.25.
+        bool wasComplete = Progress >= 1;
         Progress = 1 - WaterItems.Where (t => t != null).Count () * 1.0f / (WaterItems.Length);
-        if (WaterItems.Where (t => t != null).Count () == 0) {
+        if (WaterItems.Where (t => t != null).Count () == 0 && !wasComplete) {
             onRemoveComplete.Invoke ();
             StopSounds ();
         }

@@ -394,9 +394,12 @@ public class WebCamTextureHelper : MonoBehaviour
     /// </summary>
     public void Dispose()
     {
-        // The texture is released only if a start had completed, but the color buffer is dropped
-        // in every case. The private dispose keeps the buffer for reuse across restarts.
-        if (initDone)
+        // The texture is released if a start had completed or is still waiting for its first frame,
+        // whose coroutine is stopped; the color buffer is dropped in every case. The private
+        // dispose keeps the buffer for reuse across restarts.
+        if (initWaiting)
+            StopAllCoroutines();
+        if (initDone || initWaiting)
             dispose();
 
         colors = null;

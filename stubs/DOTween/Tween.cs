@@ -211,6 +211,12 @@ namespace DG.Tweening
                 if (Equals(t.id, targetOrId) || ReferenceEquals(t.target, targetOrId)) t.Kill();
         }
 
+        // Whether a running tween has targetOrId as its id or target.
+        public static bool IsTweening(object targetOrId)
+        {
+            return tweens.Exists(t => !t.killed && (Equals(t.id, targetOrId) || ReferenceEquals(t.target, targetOrId)));
+        }
+
         public static void KillAll()
         {
             foreach (var t in tweens.ToArray()) t.Kill();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
@@ -116,6 +117,8 @@ public class PaintingTests : PaintTest
         foamTool.onAddComplete = new UnityEvent();
         int added = 0;
         foamTool.onAddComplete.AddListener(() => added++);
+        foamTool.dragingToolSoundPath = "Sounds/Foam";
+        Player.RegisterAsset("Sounds/Foam", AudioClip.Create("Sounds/Foam", 44100, 1, 44100, false));
         var shower = MakeTool<FoamCleanTool>("Shower", canvas, new Vector3(3, 0));
         shower.foamTools = new[] { foamTool };
         shower.GetComponent<UGUIDrag>().triggerPos = shower.transform;
@@ -132,7 +135,8 @@ public class PaintingTests : PaintTest
         MouseDrag(new Vector3(-1.2f, 0.6f), Row(0.6f)[0], Row(0.6f)[1], Row(0.6f)[2]);
         Assert.Equal(5, foamTool.GetFoamCount());
         Assert.True(foamTool.Progress >= 1f);
-        Assert.True(added > 0);
+        MouseDrag(new Vector3(-1.2f, 0.6f), Row(0.6f)[0], Row(0.6f)[1]);
+        Assert.Equal(1, added);
 
         shower.InitData();
         DragUI(shower.gameObject, Row(0));
@@ -142,6 +146,22 @@ public class PaintingTests : PaintTest
         Assert.True(washed > 0);
         Player.Run(0.5f);
         Assert.Equal(0, body.transform.childCount);
+
+        // A reset in the middle of a drag stops the drag sound, and the next drag plays it again.
+        bool Sounding() => AudioManager.Instance.GetComponentsInChildren<AudioSource>().Any(a => a.name == "Sounds/Foam" && a.isPlaying);
+        for (int i = 0; i < 2; i++)
+        {
+            ClickUI(foamTool.gameObject);
+            Input.SetMouse(ToScreen(new Vector3(-1.2f, 0)), true);
+            Player.Step();
+            Input.SetMouse(ToScreen(Row(0)[0]), true);
+            Player.Step();
+            Assert.True(Sounding());
+            foamTool.ResetStatus();
+            Assert.False(Sounding());
+            Input.SetMouse(ToScreen(Row(0)[0]), false);
+            Player.Step();
+        }
         Assert.Empty(Player.Exceptions);
     }
 
@@ -157,17 +177,21 @@ public class PaintingTests : PaintTest
         shower.onRemoveComplete = new UnityEvent();
         int completed = 0;
         shower.onRemoveComplete.AddListener(() => completed++);
+        shower.removeWaterSoundPath = "Sounds/Water";
+        Player.RegisterAsset("Sounds/Water", AudioClip.Create("Sounds/Water", 44100, 1, 44100, false));
         Player.Step();
 
-        DragUI(shower.gameObject, new Vector3(-0.5f, 0));
+        // Staying on a spot while it shrinks hits it once.
+        DragUI(shower.gameObject, new Vector3(-0.5f, 0), new Vector3(-0.5f, 0), new Vector3(-0.5f, 0));
+        Assert.Single(AudioManager.Instance.GetComponentsInChildren<AudioSource>(), a => a.name == "Sounds/Water");
         Player.Run(0.5f);
         DragUI(shower.gameObject, new Vector3(-1f, 0));
         Assert.Equal(0.5f, shower.Progress);
         DragUI(shower.gameObject, new Vector3(0.5f, 0));
         Player.Run(0.5f);
-        DragUI(shower.gameObject, new Vector3(-1f, 0));
+        DragUI(shower.gameObject, new Vector3(-1f, 0), new Vector3(0, 0));
         Assert.Equal(1f, shower.Progress);
-        Assert.True(completed > 0);
+        Assert.Equal(1, completed);
         Assert.Empty(Player.Exceptions);
     }
 
@@ -192,7 +216,8 @@ public class PaintingTests : PaintTest
         Assert.False(dirt.isErase);
         Assert.Equal(0, completed);
         DragUI(brush.gameObject, Row(-0.6f));
-        Assert.True(completed > 0);
+        DragUI(brush.gameObject, Row(0.6f));
+        Assert.Equal(1, completed);
         Assert.Empty(Player.Exceptions);
     }
 

@@ -98,11 +98,25 @@ public class ScenesTests : GameTest
         Assert.Empty(Player.Exceptions);
     }
 
+    /// <summary>The home page with its logo and buttons placed apart, as the scene holds them.</summary>
+    static HomePageUIController MakeHome(Transform canvas)
+    {
+        var home = Make<HomePageUIController>("Home", canvas);
+        home.logo = Make<RectTransform>("Logo", home.transform);
+        home.logo.anchoredPosition = new Vector2(0, 300);
+        home.btnShop = Make<RectTransform>("Shop", home.transform);
+        home.btnShop.anchoredPosition = new Vector2(500, 500);
+        home.btnPrivacy = Make<RectTransform>("Privacy", home.transform);
+        home.btnPrivacy.anchoredPosition = new Vector2(-500, 500);
+        home.btnRateus = Make<RectTransform>("RateUs", home.transform);
+        return home;
+    }
+
     [Fact]
     public void RatingIsRecordedAndTheMapStopsAsking()
     {
         var canvas = MakeCanvas();
-        Make<HomePageUIController>("Home").ShowRateus();
+        MakeHome(canvas).ShowRateus();
         canvas.GetComponentInChildren<RateUsPopUp>().OnClickRate();
         Player.Step();
         Assert.True(UnlockManager.instance.GetRateused());
@@ -119,23 +133,20 @@ public class ScenesTests : GameTest
     public void HomeButtonsOpenShopRateUsPrivacyAnimateAndPlayLoadsTheComic()
     {
         var canvas = MakeCanvas();
-        var home = Make<HomePageUIController>("Home", canvas);
-        home.logo = Make<RectTransform>("Logo", home.transform);
-        home.logo.anchoredPosition = new Vector2(0, 800);
+        var home = MakeHome(canvas);
         var stars = Make<ParticleSystem>("Stars", home.logo);
         home.btnPlay = Make<RectTransform>("Play", home.transform, false);
         home.btnPlay.localScale = Vector3.zero;
-        home.btnShop = Make<RectTransform>("Shop", home.transform);
-        home.btnPrivacy = Make<RectTransform>("Privacy", home.transform);
-        home.btnRateus = Make<RectTransform>("RateUs", home.transform);
-        home.btnShop.anchoredPosition = new Vector2(500, 500);
+        Player.Step();
 
         home.ShowLogo();
         home.ShowPlayButton();
         Assert.True(Heard("UI/title") && Heard("VO/Summer Cool Desserts Party"));
         Player.Run(1.1f);
-        Assert.InRange(home.logo.anchoredPosition.y, 0f, 10f);
-        Assert.Equal(Vector2.zero, home.btnShop.anchoredPosition);
+        // Each part comes to the place the scene gave it, not to the origin.
+        Assert.InRange(home.logo.anchoredPosition.y, 300f, 310f);
+        Assert.Equal(new Vector2(500, 500), home.btnShop.anchoredPosition);
+        Assert.Equal(new Vector2(-500, 500), home.btnPrivacy.anchoredPosition);
         Assert.True(stars.isPlaying);
         Assert.True(home.btnPlay.gameObject.activeSelf && home.btnPlay.localScale.x >= 1f);
 

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class SharedPartsTests : GameTest
+public class SharedPartsTests : StepTest
 {
     class Runner : MonoBehaviour { }
 
@@ -34,6 +34,26 @@ public class SharedPartsTests : GameTest
         runner.StartCoroutine(GameManager.Instance.FillTextures(girl));
         Player.Step(10);
         Assert.Null(face.sprite);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void DragToolReportsADropOnAnotherColliderAsADropOut()
+    {
+        MakeCamera();
+        var target = MakeSprite("target", new Vector3(3, 0, 0));
+        var other = MakeSprite("other", new Vector3(-3, 0, 0));
+        var tool = MakeDragTool("tool", Vector3.zero, target);
+        string got = "";
+        tool.callBack.OnDropInEvent.AddListener((t, on) => got += "in ");
+        tool.callBack.OnDropOutEvent.AddListener(t => got += "out ");
+        Player.Step();
+
+        DragTo(Vector3.zero, other.transform.position);
+        Assert.Equal("out ", got);
+        Player.Run(1f);
+        DragTo(tool.transform.position, target.transform.position);
+        Assert.Equal("out in ", got);
         Assert.Empty(Player.Exceptions);
     }
 }
@@ -239,6 +259,13 @@ public class SharedPartsSceneTests : GameTest
         Player.Run(0.6f);
         Tap(screen);
         Assert.Equal(1, taps);
+
+        // Removed in the frame it is shown, before its first frame has run.
+        BlockLayer.Show();
+        BlockLayer.Remove();
+        Player.Step();
+        Tap(screen);
+        Assert.Equal(2, taps);
         Assert.Empty(Player.Exceptions);
     }
 
@@ -302,6 +329,32 @@ public class SharedPartsSceneTests : GameTest
         Player.Run(0.4f);
         Assert.InRange(food.transform.position.x, 1.95f, 2.05f);
         Assert.Equal(1, served);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void DragSpriteInLimitColliderModeStaysWhereDroppedAndReportsADropOnItsLimit()
+    {
+        MakeCamera();
+        Make("Canvas");
+        var plate = Make<BoxCollider2D>("plate");
+        plate.size = new Vector2(2, 2);
+        plate.transform.position = new Vector3(2, 0, 0);
+        var food = Make<BoxCollider2D>("food");
+        food.gameObject.AddComponent<SpriteRenderer>();
+        var drag = food.gameObject.AddComponent<DragSprite>();
+        drag._dragType = DragSprite.DragType.MoveInLimitColliders;
+        drag.limitColliders = new Collider2D[] { plate };
+        int hits = 0;
+        drag.onClickEvent.AddListener(() => hits++);
+        Player.Step();
+
+        Drag(Vector3.zero, new Vector3(0, 3, 0));
+        Player.Run(0.4f);
+        Assert.True(drag.transform.position.y > 2.8f);
+        Assert.Equal(0, hits);
+        Drag(new Vector3(0, 3, 0), new Vector3(2, 0, 0));
+        Assert.Equal(1, hits);
         Assert.Empty(Player.Exceptions);
     }
 
