@@ -242,6 +242,7 @@ public class BurgerTests : StepTest
         step.tip4 = Make("tip4").transform; step.tip5 = Make("tip5").transform; step.tip6 = Make("tip6").transform;
         root.SetActive(true);
         Player.Run(1.1f);
+        Player.RegisterAsset("Sounds/Magic effect", AudioClip.Create("Sounds/Magic effect", 441000, 1, 44100, false));
 
         Input.SetMouse(ToScreen(bottle.transform.position), true);
         Player.Step();
@@ -250,6 +251,8 @@ public class BurgerTests : StepTest
         Input.SetMouse(ToScreen(pan.transform.position), false);
         Player.Step();
         Assert.True(step.you.color.a >= 1f && !bottle.GetComponent<SpriteDrag>().enabled);
+        // Pouring on after the oil is full finishes the pour once.
+        Assert.Single(AudioManager.Instance.GetComponentsInChildren<AudioSource>(), a => a.name == "Sounds/Magic effect");
         foreach (var r in rice)
         {
             Player.Run(1.1f);
@@ -545,9 +548,12 @@ public class BurgerTests : StepTest
         step.OnDecorationChesseClick(icon);
         Tap(step.drawChesse.transform.position);
         Assert.Equal("cheese2.png", items.GetChild(0).GetComponent<SpriteRenderer>().sprite.name);
+        bool done = false;
+        step.onStepDone += () => done = true;
         ui.nextBtn.onClick.Invoke();
-        Player.Run(1.1f);
+        Player.Run(1.2f);
 
+        Assert.True(done);
         Assert.True(step.stepeat.gameObject.activeSelf);
         Assert.False(step.gameObject.activeSelf);
         Assert.NotNull(step.nextStepDecorationDisplay.sprite);

@@ -89,6 +89,27 @@ public class CharacterTests : CharacterSceneTest
     }
 
     [Fact]
+    public void ClosingTheWindowBeforeTheFirstCameraFrameLeavesTheCameraOffUntilItIsOpenedAgain()
+    {
+        Enter();
+        Tap(page.girl3.transform.position);
+        // The window opens as the camera is asked for its first frame, and is closed at once.
+        Assert.True(page.portraitWindow.gameObject.activeSelf);
+        Assert.False(page.m_WebCameTexHelper.IsInited());
+
+        page.closeBtn.onClick.Invoke();
+        Player.Step(3);
+        Assert.False(page.m_WebCameTexHelper.IsInited());
+        Assert.Null(page.CameraPreview.texture);
+        // Opened again, the camera starts.
+        Tap(page.girl3.transform.position);
+        Player.Step(3);
+        Assert.True(page.m_WebCameTexHelper.IsPlaying());
+        Assert.IsType<WebCamTexture>(page.CameraPreview.texture);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
     public void AlbumPictureInsteadOfCameraIsFittedAndWorn()
     {
         Enter();

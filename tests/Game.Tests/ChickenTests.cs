@@ -366,6 +366,8 @@ public class ChickenTests : StepTest
         Assert.True(step.finger1.gameObject.activeSelf);
         Tap(step.Mainech_button.position);
         Player.Run(1f);
+        Tap(step.Mainech_button.position);
+        Player.Run(1f);
 
         Assert.True(step.Mix.gameObject.activeSelf);
         Assert.Empty(Player.Exceptions);
@@ -494,6 +496,7 @@ public class ChickenTests : StepTest
         var decorations = step.decorationBase = Make<DecorationContainer>("decorationBase", step.transform).transform;
         step.food5 = Make("food5").transform;
         step.drawCandy = Area<DrawCandy>("drawCandy", step.transform);
+        step.drawCandy.maxCount = 2;
         step.drawSprinkle = Area<DrawSprinkle>("drawSprinkle", step.transform);
         step.drawSprinkle.dropSprinklePrefab = piece.transform;
         step.drawFruit = Area<DrawItem>("drawFruit", step.transform);
@@ -542,8 +545,17 @@ public class ChickenTests : StepTest
         Assert.Equal(12, decorations.childCount);
         Assert.Equal("sprinkles1.png", SpriteName(decorations.GetChild(1)));
         Assert.Equal("fruit1.png", SpriteName(decorations.GetChild(11)));
+        // The candy drawer keeps its own last two candies in the shared container.
+        categories[0].onClick.Invoke();
+        icons[0].onClick.Invoke();
+        Tap(new Vector3(1, -0.5f, 0));
+        Tap(new Vector3(0.5f, -0.5f, 0));
+        Assert.Equal(2, decorations.Cast<Transform>().Count(c => SpriteName(c) == "candy_1"));
+        bool done = false;
+        step.onStepDone += () => done = true;
         ui.nextBtn.onClick.Invoke();
-        Player.Step();
+        Player.Run(0.2f);
+        Assert.True(done);
 
         Assert.Same(step.nextStepDecorationDisplay.sprite.texture, step.eatStepDecorationPainter.sourceTexture);
         Assert.NotNull(step.eatStepBasePainter.sourceTexture);

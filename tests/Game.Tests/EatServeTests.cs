@@ -147,6 +147,8 @@ public class EatServeTests : CharacterSceneTest
         Assert.Equal(0f, guest.transform.localPosition.x, 2);
         var box = GameObject.Find("MyBox(Clone)");
         Assert.False(page.MyBoxDown.gameObject.activeSelf);
+        // The food goes into the box only: no loose copy is left in the scene.
+        Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name == "food2(Clone)" && t.parent == null);
 
         Tap(box.transform.position);
         Player.Run(1.1f);

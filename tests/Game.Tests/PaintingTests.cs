@@ -166,6 +166,34 @@ public class PaintingTests : PaintTest
     }
 
     [Fact]
+    public void ScreenCaptureRectShowsEachCaptureInItsOutputsAndScalesThemOnce()
+    {
+        MakeCamera().orthographicSize = 10;
+        var capture = Make<ScreenCaptureRect>("capture");
+        capture.renderCamera = Camera.main;
+        var shown = Make<SpriteRenderer>("shown");
+        var painter = Make<RenderTexturePainter>("painter", null, false);
+        capture.outPutSprites = new[] { shown };
+        capture.outPutPainters = new[] { painter };
+        var target = MakeSprite("target", Vector3.zero).transform;
+        Player.Step();
+
+        capture.AddCaptureTarget(target);
+        capture.Capture();
+        Vector3 scale = shown.transform.localScale;
+        Assert.NotEqual(Vector3.one, scale);
+        var again = capture.Capture();
+        Assert.Same(again, shown.sprite.texture);
+        Assert.Same(again, painter.sourceTexture);
+        capture.ClearAllCaptureTarget();
+        capture.AddCaptureTarget(target);
+        capture.Capture();
+        Assert.Equal(scale, shown.transform.localScale);
+        Assert.Equal(scale, painter.transform.localScale);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
     public void WaterCleanToolWashesSpotsOffAndCompletes()
     {
         var canvas = MakeToolCanvas();

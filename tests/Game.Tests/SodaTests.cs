@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -81,10 +82,18 @@ public class SodaTests : StepTest
         Assert.Equal("button1.png", pm.transform.GetChild(2).GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("2.png", pm.CupWater.GetComponent<SpriteRenderer>().sprite.name);
 
+        // Another animation running when the fill is stopped still plays to its end.
+        var slide = Make("slide").transform;
+        slide.DOMoveX(1, 0.4f);
         Press(handle, false);
         Player.Run(0.5f);
         Assert.Equal(0.01f, mask.maskSize.height);
+        Assert.Equal(1f, slide.position.x);
         Assert.False(flow.gameObject.activeSelf);
+        // The flow frames stop changing once the tap is released.
+        var frames = new System.Collections.Generic.HashSet<string>();
+        for (int i = 0; i < 20; i++, Player.Step()) frames.Add(flow.GetComponent<DynamicAsset>().url);
+        Assert.Single(frames);
         Assert.Equal("button0.png", pm.transform.GetChild(2).GetComponent<SpriteRenderer>().sprite.name);
 
         Press(handle, true);
