@@ -397,10 +397,11 @@ public class WebCamTextureHelper : MonoBehaviour
         // The texture is released if a start had completed or is still waiting for its first frame,
         // whose coroutine is stopped; the color buffer is dropped in every case. The private
         // dispose keeps the buffer for reuse across restarts.
-        if (initWaiting)
-            StopAllCoroutines();
         if (initDone || initWaiting)
+        {
+            StopAllCoroutines();
             dispose();
+        }
 
         colors = null;
     }
