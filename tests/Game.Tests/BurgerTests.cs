@@ -242,7 +242,7 @@ public class BurgerTests : StepTest
         step.tip4 = Make("tip4").transform; step.tip5 = Make("tip5").transform; step.tip6 = Make("tip6").transform;
         root.SetActive(true);
         Player.Run(1.1f);
-        Player.RegisterAsset("Sounds/Magic effect", AudioClip.Create("Sounds/Magic effect", 441000, 1, 44100, false));
+        RegisterSound("Sounds/Magic effect", 10);
 
         Input.SetMouse(ToScreen(bottle.transform.position), true);
         Player.Step();
@@ -252,7 +252,7 @@ public class BurgerTests : StepTest
         Player.Step();
         Assert.True(step.you.color.a >= 1f && !bottle.GetComponent<SpriteDrag>().enabled);
         // Pouring on after the oil is full finishes the pour once.
-        Assert.Single(AudioManager.Instance.GetComponentsInChildren<AudioSource>(), a => a.name == "Sounds/Magic effect");
+        Assert.Single(Sounds("Sounds/Magic effect"));
         foreach (var r in rice)
         {
             Player.Run(1.1f);

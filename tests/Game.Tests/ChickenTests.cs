@@ -343,7 +343,7 @@ public class ChickenTests : StepTest
         Shake(0.5f);
         ui.nextBtn.onClick.Invoke();
         // The Next button's own click and the step's: no more for the extra shaking.
-        Assert.Equal(2, AudioManager.Instance.GetComponentsInChildren<AudioSource>().Count(s => s.name == "Sounds/Click button"));
+        Assert.Equal(2, Sounds("Sounds/Click button").Length);
         Player.Step();
 
         Assert.True(step.NextStep.gameObject.activeSelf);

@@ -118,7 +118,7 @@ public class PaintingTests : PaintTest
         int added = 0;
         foamTool.onAddComplete.AddListener(() => added++);
         foamTool.dragingToolSoundPath = "Sounds/Foam";
-        Player.RegisterAsset("Sounds/Foam", AudioClip.Create("Sounds/Foam", 44100, 1, 44100, false));
+        RegisterSound("Sounds/Foam", 1);
         var shower = MakeTool<FoamCleanTool>("Shower", canvas, new Vector3(3, 0));
         shower.foamTools = new[] { foamTool };
         shower.GetComponent<UGUIDrag>().triggerPos = shower.transform;
@@ -148,7 +148,7 @@ public class PaintingTests : PaintTest
         Assert.Equal(0, body.transform.childCount);
 
         // A reset in the middle of a drag stops the drag sound, and the next drag plays it again.
-        bool Sounding() => AudioManager.Instance.GetComponentsInChildren<AudioSource>().Any(a => a.name == "Sounds/Foam" && a.isPlaying);
+        bool Sounding() => Sounds("Sounds/Foam").Any(a => a.isPlaying);
         for (int i = 0; i < 2; i++)
         {
             ClickUI(foamTool.gameObject);
@@ -206,12 +206,12 @@ public class PaintingTests : PaintTest
         int completed = 0;
         shower.onRemoveComplete.AddListener(() => completed++);
         shower.removeWaterSoundPath = "Sounds/Water";
-        Player.RegisterAsset("Sounds/Water", AudioClip.Create("Sounds/Water", 44100, 1, 44100, false));
+        RegisterSound("Sounds/Water", 1);
         Player.Step();
 
         // Staying on a spot while it shrinks hits it once.
         DragUI(shower.gameObject, new Vector3(-0.5f, 0), new Vector3(-0.5f, 0), new Vector3(-0.5f, 0));
-        Assert.Single(AudioManager.Instance.GetComponentsInChildren<AudioSource>(), a => a.name == "Sounds/Water");
+        Assert.Single(Sounds("Sounds/Water"));
         Player.Run(0.5f);
         DragUI(shower.gameObject, new Vector3(-1f, 0));
         Assert.Equal(0.5f, shower.Progress);

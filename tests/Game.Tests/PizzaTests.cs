@@ -1,3 +1,4 @@
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -323,13 +324,7 @@ public class PizzaTests : StepTest
         Assert.Empty(Player.Exceptions);
     }
 
-    static int RollingSounds()
-    {
-        int n = 0;
-        foreach (var src in AudioManager.Instance.GetComponentsInChildren<AudioSource>())
-            if (src.name == "Sounds/Rolling pin" && src.loop && src.isPlaying) n++;
-        return n;
-    }
+    static int RollingSounds() => Sounds("Sounds/Rolling pin").Count(s => s.loop && s.isPlaying);
 
     [Fact]
     public void TheRollingSoundPlaysEachTimeThePinIsOnTheDoughAndStopsWhenItIsLifted()

@@ -15,7 +15,7 @@ public class ScenesTests : GameTest
         return canvas.transform;
     }
 
-    static bool Heard(string path) => AudioManager.Instance.GetComponentsInChildren<AudioSource>().Any(s => s.name == path);
+    static bool Heard(string path) => Sounds(path).Length > 0;
 
     static ToolIconButton MakeIcon(Transform list, bool active = true)
     {

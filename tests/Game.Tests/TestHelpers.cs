@@ -1,6 +1,7 @@
 // Shared builders for the tests, and the fresh state each test starts from.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -47,6 +48,14 @@ public abstract class GameTest
 
     protected static T Make<T>(string name, Transform parent = null, bool active = true) where T : Component
         => Make(name, parent, active).AddComponent<T>();
+
+    /// <summary>The sounds AudioManager holds under a path's name (playing, or left from a one-shot not yet over).</summary>
+    protected static AudioSource[] Sounds(string path) =>
+        AudioManager.Instance.GetComponentsInChildren<AudioSource>().Where(s => s.name == path).ToArray();
+
+    /// <summary>Gives a path a silent clip of the given length, so each sound of it stays long enough to be counted.</summary>
+    protected static void RegisterSound(string path, float seconds) =>
+        Player.RegisterAsset(path, AudioClip.Create(path, (int)(44100 * seconds), 1, 44100, false));
 
     /// <summary>What the game logs to standard output while <paramref name="run"/> runs.</summary>
     protected static string CaptureLog(Action run)
