@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The chicken nuggets scene's steps (issue 8).</summary>
+/// <summary>The chicken nuggets scene's steps.</summary>
 public class ChickenTests : StepTest
 {
     /// <summary>

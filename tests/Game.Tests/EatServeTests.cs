@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The end of a recipe (issue 9): eat or serve, and serving the lunch box to customers.</summary>
+/// <summary>The end of a recipe: eat or serve, and serving the lunch box to customers.</summary>
 public class EatServeTests : CharacterSceneTest
 {
     CharacterSceneScript page;
@@ -178,7 +178,7 @@ public class EatServeTests : CharacterSceneTest
     }
 }
 
-/// <summary>Eating by taps, the lunch box notes and drawing on paper (issue 9).</summary>
+/// <summary>Eating by taps, the lunch box notes and drawing on paper.</summary>
 public class EatAndDrawTests : PaintTest
 {
     static bool Shows(RenderTexturePainter painter, Color32 c)

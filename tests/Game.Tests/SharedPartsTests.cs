@@ -58,7 +58,7 @@ public class SharedPartsTests : StepTest
     }
 }
 
-/// <summary>Issue 11, job 3: the shared parts, each in a small scene of its own.</summary>
+/// <summary>The shared parts, each in a small scene of its own.</summary>
 public class SharedPartsSceneTests : GameTest
 {
     static RectTransform UI(string name, Transform parent, float w, float h)

@@ -76,7 +76,7 @@ public abstract class GameTest
     }
 }
 
-/// <summary>Builders for the step framework (issue 4): the Next button, sprites, drags and taps through the input stand-in.</summary>
+/// <summary>Builders for the step framework: the Next button, sprites, drags and taps through the input stand-in.</summary>
 public abstract class StepTest : GameTest
 {
     /// <summary>A GameUIController (or subclass) with its Next button, as a making scene holds it.</summary>
@@ -148,7 +148,7 @@ public abstract class StepTest : GameTest
     }
 }
 
-/// <summary>Builders for the character scene (issues 9 and 10).</summary>
+/// <summary>Builders for the character scene.</summary>
 public abstract class CharacterSceneTest : StepTest
 {
     protected static T MakeUI<T>(string name, Transform parent, Vector2 size) where T : Component
@@ -227,7 +227,7 @@ public abstract class CharacterSceneTest : StepTest
 }
 
 /// <summary>
-/// Builders for painting (issues 6 and 11): painters (RenderTexturePainter canvases, 100 canvas pixels a world unit),
+/// Builders for painting: painters (RenderTexturePainter canvases, 100 canvas pixels a world unit),
 /// tools on a camera canvas, and UI drags delivered to a UGUIDrag as the EventSystem would.
 /// </summary>
 public abstract class PaintTest : StepTest
