@@ -8,11 +8,11 @@ public class DecorationContainer : MonoBehaviour
 
 	public void RefreshChildZPosition()
 	{
-		for (int i = 0; i < base.transform.childCount; i++)
+		for (int i = 0; i < transform.childCount; i++)
 		{
-			Transform child = base.transform.GetChild(i);
+			Transform child = transform.GetChild(i);
 			Vector3 position = child.position;
-			position.z = base.transform.position.z - (float)i * 0.001f;
+			position.z = transform.position.z - (float)i * 0.001f;
 			child.position = position;
 		}
 	}

@@ -4,9 +4,9 @@ public class DisplayGameObjects : MonoBehaviour
 {
 	public void ChangeDisplayWithIndex(int index)
 	{
-		for (int i = 0; i < base.transform.childCount; i++)
+		for (int i = 0; i < transform.childCount; i++)
 		{
-			Transform child = base.transform.GetChild(i);
+			Transform child = transform.GetChild(i);
 			child.gameObject.SetActive(index == i);
 		}
 	}

@@ -25,7 +25,7 @@ public class DrawCandy : MonoBehaviour
 
 	public void OnMouseDown()
 	{
-		if (base.enabled && !InputUtil.CheckMouseOnUI())
+		if (enabled && !InputUtil.CheckMouseOnUI())
 		{
 			AddCandy();
 		}
@@ -54,9 +54,9 @@ public class DrawCandy : MonoBehaviour
 		transform2.localEulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
 		transform2.GetComponent<SpriteRenderer>().sprite = SpriteLoader.LoadSprite("dec/candy/candy_" + candyIndex);
 		container.GetComponent<DecorationContainer>().RefreshChildZPosition();
-		if (this.OnClick != null)
+		if (OnClick != null)
 		{
-			this.OnClick();
+			OnClick();
 		}
 	}
 
