@@ -28,7 +28,7 @@ public class HomePageUIController : MonoBehaviour
 	public void OnClickShop()
 	{
 		AudioManager.Instance.PlaySoundEffect("Sounds/Click button" );
-		Transform transform = (Transform)Instantiate(Resources.Load<Transform>("IapPopUp"));
+		Transform transform = Instantiate(Resources.Load<Transform>("IapPopUp"));
 		transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
 		transform.localScale = Vector3.one *0.8f;
 		transform.localPosition = Vector3.zero;
@@ -72,7 +72,7 @@ public class HomePageUIController : MonoBehaviour
 	public void ShowRateus()
 	{
 		AudioManager.Instance.PlaySoundEffect("Sounds/Click button" );
-		RateUsPopUp rateUsPopUp = (RateUsPopUp)Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
+		RateUsPopUp rateUsPopUp = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
 		rateUsPopUp.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
 		rateUsPopUp.transform.localScale = Vector3.one;
 		rateUsPopUp.transform.localPosition = Vector3.zero;
@@ -94,7 +94,7 @@ public class HomePageUIController : MonoBehaviour
 	{
 		if(Loading.current == null)
 		{
-			Loading ld = (Loading)Instantiate(Resources.Load<Loading>("Loading2"));
+			Loading ld = Instantiate(Resources.Load<Loading>("Loading2"));
 			ld.showLoadingAlways = false;
 			ld.nextScene = "Comic1";
 		}

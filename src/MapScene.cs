@@ -61,7 +61,7 @@ public class MapScene : GamePageManager
 	{
 		if (Loading.current == null)
 		{
-			Loading ld = (Loading)Instantiate(Resources.Load<Loading>("Loading"));
+			Loading ld = Instantiate(Resources.Load<Loading>("Loading"));
 			ld.delay = 1.0f;
 			ld.nextScene = scene;
 		}
@@ -111,7 +111,7 @@ public class MapScene : GamePageManager
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
 		
-		RateUsPopUp rateUs = (RateUsPopUp)Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
+		RateUsPopUp rateUs = Instantiate(Resources.Load<RateUsPopUp>("RateUsPopUp"));
 		rateUs.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
 		rateUs.transform.localScale = Vector3.one;
 		rateUs.transform.localPosition = Vector3.zero;
