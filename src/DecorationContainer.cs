@@ -12,7 +12,7 @@ public class DecorationContainer : MonoBehaviour
 		{
 			Transform child = transform.GetChild(i);
 			Vector3 position = child.position;
-			position.z = transform.position.z - (float)i * 0.001f;
+			position.z = transform.position.z - i * 0.001f;
 			child.position = position;
 		}
 	}

@@ -58,11 +58,11 @@ public class DrawPaper : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)pen)
+		if (pen)
 		{
 			painter.Drawing(Camera.main.WorldToScreenPoint(pen.triggerPos.position), null, false);
 		}
-		else if ((bool)eraser)
+		else if (eraser)
 		{
 			painter.Drawing(Input.mousePosition, null, false);
 		}

@@ -196,7 +196,7 @@ public class FoamTool : BaseTool
                 string key = point.x + "-" + point.y;
                 var b = !foamsDictionaries[i].ContainsKey(key);
 
-                var d = Vector2.Distance((Vector2)pos, point) < (checkDatas[i].gridSize.x * 0.01f);
+                var d = Vector2.Distance(pos, point) < (checkDatas[i].gridSize.x * 0.01f);
                 if (b && d)
                 {
                     var foamInstance = Instantiate(foamPrefab);
@@ -239,7 +239,7 @@ public class FoamTool : BaseTool
             {
                 var point = list[j];
                 string key = point.x + "-" + point.y;
-                if (foamsDictionaries[i].ContainsKey(key) && Vector2.Distance((Vector2)pos, point) < radius)
+                if (foamsDictionaries[i].ContainsKey(key) && Vector2.Distance(pos, point) < radius)
                 {
                     RemoveFoarmAnim(foamsDictionaries[i][key]);
                     foamsDictionaries[i].Remove(key);
