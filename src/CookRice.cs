@@ -148,7 +148,7 @@ public class CookRice : StepBase
 					{
 						sushi1URL = "BurgerScene/step3-sushi1/3-3/fry_rice3.png";
 						stepnext.gameObject.SetActive(true);
-						base.transform.gameObject.SetActive(false);
+						transform.gameObject.SetActive(false);
 					};
 				});
 			}
