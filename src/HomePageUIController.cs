@@ -35,11 +35,11 @@ public class HomePageUIController : MonoBehaviour
 	}
 
 
-	private void OnAudioChange(bool flag)
+	private void OnAudioChange(bool mute)
 	{
 		AudioManager.Instance.PlaySoundEffect("Sounds/Click button" );
-		PlayerPrefs.SetInt("audio",flag == true ? 0 : 1);
-		AudioListener.volume = flag == true ? 0f : 1f;
+		PlayerPrefs.SetInt("audio",mute == true ? 0 : 1);
+		AudioListener.volume = mute == true ? 0f : 1f;
 		PlayerPrefs.Save();
 	}
 
