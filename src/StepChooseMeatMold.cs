@@ -19,8 +19,7 @@ public class StepChooseMeatMold : StepBase {
 	public void OnRainbowMoldIconClicked(GameObject go)
 	{
 		int moldIndex = DisplayGameObjects.GetIndexInParent(go) + 1;
-		string name = go.name;
-		MeatName = name.Substring(4,1);
+		MeatName = go.name.Substring(4,1);
 		MoldIndex = moldIndex;
 		AudioManager.Instance.PlaySoundEffect(C.GetRandomMeat());
 
