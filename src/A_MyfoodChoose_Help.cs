@@ -256,9 +256,9 @@ public class A_MyfoodChoose_Help : MonoBehaviour {
     {
         if (Loading.current == null)
         {
-            var l = Object.Instantiate(Resources.Load<Loading>("Loading"));
-            l.delay = 0;
-            l.nextScene = scene;
+            var load = Object.Instantiate(Resources.Load<Loading>("Loading"));
+            load.delay = 0;
+            load.nextScene = scene;
         }
     }
 

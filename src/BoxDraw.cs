@@ -12,7 +12,7 @@ public class BoxDraw : StepBase
 
     bool m_isEraser;
     public GameUIController UI;
-    string str;
+    string openNote;
 
     public RectTransform right;
 
@@ -76,7 +76,7 @@ public class BoxDraw : StepBase
             evt.pressObject.transform.DOScale(4, 1);
             evt.pressObject.transform.DOLocalMove(new Vector3(0, 1, 0), 1);
             FirstBar.DOAnchorPosY(0, 1);
-            str = "1";
+            openNote = "1";
             note2.transform.parent.gameObject.SetActive(false);
             note3.transform.parent.gameObject.SetActive(false);
             note2.enabled = false;
@@ -100,7 +100,7 @@ public class BoxDraw : StepBase
             evt.pressObject.transform.DOScale(4, 1);
             evt.pressObject.transform.DOLocalMove(new Vector3(0, 1, 0), 1);
             FirstBar.DOAnchorPosY(0, 1);
-            str = "2";
+            openNote = "2";
             note1.transform.parent.gameObject.SetActive(false);
             note3.transform.parent.gameObject.SetActive(false);
             note1.enabled = false;
@@ -124,7 +124,7 @@ public class BoxDraw : StepBase
             evt.pressObject.transform.DOScale(4, 1);
             evt.pressObject.transform.DOLocalMove(new Vector3(0, 1, 0), 1);
             FirstBar.DOAnchorPosY(0, 1);
-            str = "3";
+            openNote = "3";
             note2.transform.parent.gameObject.SetActive(false);
             note1.transform.parent.gameObject.SetActive(false);
             note2.enabled = false;
@@ -150,7 +150,7 @@ public class BoxDraw : StepBase
         note1.enabled = false;
         right.gameObject.SetActive(false);
 
-        if (str == "1")
+        if (openNote == "1")
         {
             note1.transform.parent.GetComponent<BoxCollider2D>().enabled = true;
 
@@ -177,7 +177,7 @@ public class BoxDraw : StepBase
             note1.transform.parent.GetComponent<DOTweenAnimation>().DOKill();
 
         }
-        if (str == "2")
+        if (openNote == "2")
         {
             note2.transform.parent.GetComponent<BoxCollider2D>().enabled = true;
 
@@ -204,7 +204,7 @@ public class BoxDraw : StepBase
             note2.transform.parent.GetComponent<DOTweenAnimation>().DOKill();
 
         }
-        if (str == "3")
+        if (openNote == "3")
         {
             note3.transform.parent.GetComponent<BoxCollider2D>().enabled = true;
 

@@ -37,22 +37,22 @@ public class DrawCandy : MonoBehaviour
 		{
 			return;
 		}
-		Transform transform = container;
+		Transform parent = container;
 		if (dropItems.Count >= maxCount)
 		{
 			removeFrontItem();
 		}
 		Transform original = Resources.Load<Transform>("Candy");
-		Transform transform2 = UnityEngine.Object.Instantiate(original);
-		transform2.parent = transform;
-		transform2.localScale = Vector3.zero;
+		Transform candy = UnityEngine.Object.Instantiate(original);
+		candy.parent = parent;
+		candy.localScale = Vector3.zero;
 		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		position.z = transform.position.z;
-		transform2.position = position;
-		transform2.DOScale(Vector3.one, 0.5f);
-		dropItems.Add(transform2);
-		transform2.localEulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
-		transform2.GetComponent<SpriteRenderer>().sprite = SpriteLoader.LoadSprite("dec/candy/candy_" + candyIndex);
+		position.z = parent.position.z;
+		candy.position = position;
+		candy.DOScale(Vector3.one, 0.5f);
+		dropItems.Add(candy);
+		candy.localEulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
+		candy.GetComponent<SpriteRenderer>().sprite = SpriteLoader.LoadSprite("dec/candy/candy_" + candyIndex);
 		container.GetComponent<DecorationContainer>().RefreshChildZPosition();
 		if (OnClick != null)
 		{
@@ -62,9 +62,9 @@ public class DrawCandy : MonoBehaviour
 
 	private void removeFrontItem()
 	{
-		Transform transform = dropItems[0];
+		Transform frontItem = dropItems[0];
 		dropItems.RemoveAt(0);
-		UnityEngine.Object.Destroy(transform.gameObject);
+		UnityEngine.Object.Destroy(frontItem.gameObject);
 	}
 
 	public void ClearAll()
@@ -73,6 +73,6 @@ public class DrawCandy : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(dropItem.gameObject);
 		}
-		dropItems.RemoveAll((Transform Transform) => true);
+		dropItems.RemoveAll((Transform item) => true);
 	}
 }

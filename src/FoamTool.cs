@@ -194,10 +194,10 @@ public class FoamTool : BaseTool
             {
                 var point = list[j];
                 string key = point.x + "-" + point.y;
-                var b = !foamsDictionaries[i].ContainsKey(key);
+                var hasNoFoam = !foamsDictionaries[i].ContainsKey(key);
 
-                var d = Vector2.Distance(pos, point) < (checkDatas[i].gridSize.x * 0.01f);
-                if (b && d)
+                var isNear = Vector2.Distance(pos, point) < (checkDatas[i].gridSize.x * 0.01f);
+                if (hasNoFoam && isNear)
                 {
                     var foamInstance = Instantiate(foamPrefab);
                     foamInstance.parent = container;
@@ -324,11 +324,11 @@ public class FoamTool : BaseTool
 
                 if (m_isMouseMoved)
                 {
-                    if (hand && RectTransformUtility.ScreenPointToLocalPointInRectangle(hand.transform.parent as RectTransform, Input.mousePosition, Camera.main, out Vector2 worldPos))
+                    if (hand && RectTransformUtility.ScreenPointToLocalPointInRectangle(hand.transform.parent as RectTransform, Input.mousePosition, Camera.main, out Vector2 handPos))
                     {
                         if (hand.transform.GetSiblingIndex() == hand.transform.parent.childCount - 1)
                         {
-                            hand.rectTransform.anchoredPosition = worldPos;
+                            hand.rectTransform.anchoredPosition = handPos;
                             AddFoam(hand.transform.position);
                         }
                     }

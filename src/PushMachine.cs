@@ -86,14 +86,14 @@ public class PushMachine : MonoBehaviour {
     /// Shows the three flow frames for 0.1 s each, then starts itself again, so the animation
     /// repeats until the handle is released.
     /// </summary>
-    IEnumerator Waterfall(string i)
+    IEnumerator Waterfall(string flavour)
     {
-        transform.GetChild(4).GetComponent<DynamicAsset>().url="soda/2/flow_soda/flow"+i+"_1.png";
+        transform.GetChild(4).GetComponent<DynamicAsset>().url="soda/2/flow_soda/flow"+flavour+"_1.png";
         yield return new WaitForSeconds(.1f);
-        transform.GetChild(4).GetComponent<DynamicAsset>().url="soda/2/flow_soda/flow"+i+"_2.png";
+        transform.GetChild(4).GetComponent<DynamicAsset>().url="soda/2/flow_soda/flow"+flavour+"_2.png";
         yield return new WaitForSeconds(.1f);
-        transform.GetChild(4).GetComponent<DynamicAsset>().url="soda/2/flow_soda/flow"+i+"_3.png";
+        transform.GetChild(4).GetComponent<DynamicAsset>().url="soda/2/flow_soda/flow"+flavour+"_3.png";
         yield return new WaitForSeconds(.1f);
-        StartCoroutine(Waterfall(i));
+        StartCoroutine(Waterfall(flavour));
     }
 }
