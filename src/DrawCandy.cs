@@ -42,8 +42,7 @@ public class DrawCandy : MonoBehaviour
 		{
 			removeFrontItem();
 		}
-		Transform original = Resources.Load<Transform>("Candy");
-		Transform candy = UnityEngine.Object.Instantiate(original);
+		Transform candy = UnityEngine.Object.Instantiate(Resources.Load<Transform>("Candy"));
 		candy.parent = parent;
 		candy.localScale = Vector3.zero;
 		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);

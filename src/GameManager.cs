@@ -306,8 +306,7 @@ public class GameManager
             var item = pair.parent.Find(pathEnd);
             if (item != null)
             {
-                var cpp = item.GetComponent<T>();
-                return cpp;
+                return item.GetComponent<T>();
             }
         }
         return null;
