@@ -37,16 +37,15 @@ public class DrawCandy : MonoBehaviour
 		{
 			return;
 		}
-		Transform parent = container;
 		if (dropItems.Count >= maxCount)
 		{
 			removeFrontItem();
 		}
 		Transform candy = UnityEngine.Object.Instantiate(Resources.Load<Transform>("Candy"));
-		candy.parent = parent;
+		candy.parent = container;
 		candy.localScale = Vector3.zero;
 		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		position.z = parent.position.z;
+		position.z = container.position.z;
 		candy.position = position;
 		candy.DOScale(Vector3.one, 0.5f);
 		dropItems.Add(candy);

@@ -28,10 +28,10 @@ public class HomePageUIController : MonoBehaviour
 	public void OnClickShop()
 	{
 		AudioManager.Instance.PlaySoundEffect("Sounds/Click button" );
-		Transform transform = Instantiate(Resources.Load<Transform>("IapPopUp"));
-		transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
-		transform.localScale = Vector3.one *0.8f;
-		transform.localPosition = Vector3.zero;
+		Transform iapPopUp = Instantiate(Resources.Load<Transform>("IapPopUp"));
+		iapPopUp.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
+		iapPopUp.localScale = Vector3.one *0.8f;
+		iapPopUp.localPosition = Vector3.zero;
 	}
 
 

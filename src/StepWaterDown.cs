@@ -140,18 +140,18 @@ public class StepWaterDown : StepBase
 
     }
 
-    IEnumerator Waterfall(string i)
+    IEnumerator Waterfall(string flavour)
     {
 
-        fall.GetComponent<DynamicAsset>().url = "soda/2/flow_soda/flow" + i + "_1.png";
+        fall.GetComponent<DynamicAsset>().url = "soda/2/flow_soda/flow" + flavour + "_1.png";
         yield return new WaitForSeconds(0.1f);
-        fall.GetComponent<DynamicAsset>().url = "soda/2/flow_soda/flow" + i + "_2.png";
+        fall.GetComponent<DynamicAsset>().url = "soda/2/flow_soda/flow" + flavour + "_2.png";
         yield return new WaitForSeconds(0.1f);
-        fall.GetComponent<DynamicAsset>().url = "soda/2/flow_soda/flow" + i + "_3.png";
+        fall.GetComponent<DynamicAsset>().url = "soda/2/flow_soda/flow" + flavour + "_3.png";
         yield return new WaitForSeconds(0.1f);
 
 
-        StartCoroutine(Waterfall(i));
+        StartCoroutine(Waterfall(flavour));
     }
 
     public void yaoICE(GameObject tool, GameObject target)
@@ -162,7 +162,7 @@ public class StepWaterDown : StepBase
         {
             AudioManager.Instance.PlaySoundEffect("Sounds/Spoon");
             string i = target.name.Substring(7);
-            IceIndex = (i);
+            IceIndex = i;
             tool.transform.GetChild(0).gameObject.transform.GetComponent<DynamicAsset>().url = "soda/3/spoon" + i + ".png";
             tool.transform.GetChild(0).gameObject.transform.GetComponent<DynamicAsset>().LoadSprite();
             tool.transform.GetChild(0).gameObject.SetActive(true);
@@ -264,7 +264,7 @@ public class StepWaterDown : StepBase
     private void OnDown(SpriteLayerInputManager.TouchEvent evt)
     {
 
-        if (evt.pressObject != null && (evt.pressObject).name == "CupStraw")
+        if (evt.pressObject != null && evt.pressObject.name == "CupStraw")
         {
             Isreduce = true;
             finger1.gameObject.SetActive(false);
@@ -276,7 +276,7 @@ public class StepWaterDown : StepBase
 
     private void OnUp(SpriteLayerInputManager.TouchEvent evt)
     {
-        if (evt.pressObject != null && (evt.pressObject).name == "CupStraw")
+        if (evt.pressObject != null && evt.pressObject.name == "CupStraw")
         {
             Isreduce = false;
             AudioManager.Instance.StopMusicByPath("Sounds/Drink");
