@@ -422,9 +422,9 @@ public class CharacterSceneScript : GamePageManager
         isSetContent = false;
         CameraPreview.gameObject.SetActive(true);
         portraitImage.texture = null;
-        ((Graphic)portraitImage).color = Color.clear;
+        portraitImage.color = Color.clear;
         AlbumOrCamearImage.texture = null;
-        ((Graphic)AlbumOrCamearImage).DOColor(Color.clear, 0.3f);
+        AlbumOrCamearImage.DOColor(Color.clear, 0.3f);
 
         portraitWindow.gameObject.SetActive(true);
         m_WebCameTexHelper.gameObject.SetActive(true);
@@ -502,7 +502,7 @@ public class CharacterSceneScript : GamePageManager
         CameraPreview.material.mainTexture = tex;
         CameraPreview.material.SetFloat("_FlipStyle", m_WebCameTexHelper.FlipCode);
         CameraPreview.texture = tex;
-        ((Graphic)CameraPreview).DOColor(Color.white, 0.5f);
+        CameraPreview.DOColor(Color.white, 0.5f);
 
         // The rect of this object is read here only for logging.
         RectTransform rt = GetComponent<RectTransform>();
@@ -693,9 +693,9 @@ public class CharacterSceneScript : GamePageManager
         AudioManager.Instance.PlaySoundEffect("Sounds/Click button", 1f, 0);
         CameraPreview.gameObject.SetActive(true);
         portraitImage.texture = null;
-        ((Graphic)portraitImage).color = Color.clear;
+        portraitImage.color = Color.clear;
         AlbumOrCamearImage.texture = null;
-        ((Graphic)AlbumOrCamearImage).DOColor(Color.clear, 0.3f);
+        AlbumOrCamearImage.DOColor(Color.clear, 0.3f);
         AlbumOrCamearImage.rectTransform.DOLocalRotate(new Vector3(0,0,0), 0.1f);
         GlobalTouch.Instance.SetEnable(false);
     }
@@ -711,7 +711,7 @@ public class CharacterSceneScript : GamePageManager
         AudioManager.Instance.PlaySoundEffect("Sounds/Click button", 1f, 0);
         if (isSetContent)
         {
-            var rect = Extension.RectTransformToScreenSpace(((Graphic)portraitImage).rectTransform, Camera.main);
+            var rect = Extension.RectTransformToScreenSpace(portraitImage.rectTransform, Camera.main);
             Debug.Log(rect);
             StartCoroutine(Capture(rect, portraitImage, () =>
             {
@@ -760,7 +760,7 @@ public class CharacterSceneScript : GamePageManager
 
         SetPortraitPreview(tex, target);
 
-        ((Graphic)target).DOColor(Color.white, 0.2f).SetEase(Ease.Flash);
+        target.DOColor(Color.white, 0.2f).SetEase(Ease.Flash);
 
         ShowUI();
 
@@ -782,13 +782,13 @@ public class CharacterSceneScript : GamePageManager
     private void SetPortraitPreview(Texture2D tex, RawImage image)
     {
         isSetContent = true;
-        ((Graphic)portraitImage).color = Color.clear;
+        portraitImage.color = Color.clear;
         image.texture = tex;
 
         if (image != portraitImage)
         {
             image.SetNativeSize();
-            ((Graphic)image).DOColor(Color.white, 0.2f).SetEase(Ease.Flash);
+            image.DOColor(Color.white, 0.2f).SetEase(Ease.Flash);
         }
     }
 

@@ -129,7 +129,7 @@ public class DrawSprinkle : MonoBehaviour
 
 	public void RefreshSprinkleArea()
 	{
-		if ((bool)col)
+		if (col)
 		{
 			UnityEngine.Object.Destroy(col);
 			col = null;

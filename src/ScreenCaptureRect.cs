@@ -115,7 +115,7 @@ public class ScreenCaptureRect : MonoBehaviour
 
 
 
-		return (float)alphaCnt / (float)_alphaDic[key];
+		return (float)alphaCnt / _alphaDic[key];
 	}
 
 	public void ClearTransparentPercent(string key)
@@ -177,8 +177,8 @@ public class ScreenCaptureRect : MonoBehaviour
                 foreach(SpriteRenderer sprite in outPutSprites) {
                     if (!m_scaledOutputs.Add(sprite.transform)) continue;
                     Vector3 sc = sprite.transform.localScale;
-                    sc.x *= ((float)Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;
-                    sc.y *= ((float)Native2dScreenUtil.GetScreenHeight() * 100f) / Screen.height;
+                    sc.x *= (Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;
+                    sc.y *= (Native2dScreenUtil.GetScreenHeight() * 100f) / Screen.height;
                     sprite.transform.localScale = sc;
                 }
             }
@@ -194,8 +194,8 @@ public class ScreenCaptureRect : MonoBehaviour
             if (!scaleOnce && m_scaledOutputs.Add(outPutSprite.transform))
                 {
                     Vector3 sc = outPutSprite.transform.localScale;
-                    sc.x *= ((float)Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;
-                    sc.y *= ((float)Native2dScreenUtil.GetScreenHeight() * 100f) / Screen.height;
+                    sc.x *= (Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;
+                    sc.y *= (Native2dScreenUtil.GetScreenHeight() * 100f) / Screen.height;
                 outPutSprite.transform.localScale = sc;
             }
         }
@@ -208,8 +208,8 @@ public class ScreenCaptureRect : MonoBehaviour
                 painter.sourceTexture = captureTex;
                 if (scaleOnce || !m_scaledOutputs.Add(painter.transform)) continue;
                 Vector3 sc = painter.transform.localScale;
-                sc.x *= ((float)Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;
-                sc.y *= ((float)Native2dScreenUtil.GetScreenHeight() * 100f) / Screen.height;
+                sc.x *= (Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;
+                sc.y *= (Native2dScreenUtil.GetScreenHeight() * 100f) / Screen.height;
 
                 painter.transform.localScale = sc;
             }
@@ -221,8 +221,8 @@ public class ScreenCaptureRect : MonoBehaviour
              if (!scaleOnce && m_scaledOutputs.Add(outPutPainter.transform))
              {
                  Vector3 sc = outPutPainter.transform.localScale;
-                 sc.x *= ((float)Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;
-                 sc.y *= ((float)Native2dScreenUtil.GetScreenHeight() * 100f) / Screen.height;
+                 sc.x *= (Native2dScreenUtil.GetScreenWidth() * 100f) / Screen.width;
+                 sc.y *= (Native2dScreenUtil.GetScreenHeight() * 100f) / Screen.height;
 
                  outPutPainter.transform.localScale = sc;
             }
