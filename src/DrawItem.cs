@@ -71,15 +71,15 @@ public class DrawItem : MonoBehaviour
 		}
 		transform2.GetComponent<DynamicAsset>().url = resourcePath + displayIndex + ".png";
 		container.GetComponent<DecorationContainer>().RefreshChildZPosition();
-		if (this.OnClick != null)
+		if (OnClick != null)
 		{
-			this.OnClick();
+			OnClick();
 		}
 	}
 
 	public void OnMouseDown()
 	{
-		if (base.enabled && !InputUtil.CheckMouseOnUI())
+		if (enabled && !InputUtil.CheckMouseOnUI())
 		{
 			AddSticker();
 		}
@@ -116,9 +116,9 @@ public class DrawItem : MonoBehaviour
 		}
 		transform2.GetComponent<DynamicAsset>().url = resourcePath + displayIndex + ".png";
 		container.GetComponent<DecorationContainer>().RefreshChildZPosition();
-		if (this.OnClick != null)
+		if (OnClick != null)
 		{
-			this.OnClick();
+			OnClick();
 		}
 	}
 

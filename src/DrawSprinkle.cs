@@ -95,9 +95,9 @@ public class DrawSprinkle : MonoBehaviour
 			dropSprinkles.Add(transform);
 		}
 		container.GetComponent<DecorationContainer>().RefreshChildZPosition();
-		if (this.OnClick != null)
+		if (OnClick != null)
 		{
-			this.OnClick();
+			OnClick();
 		}
 	}
 
@@ -134,7 +134,7 @@ public class DrawSprinkle : MonoBehaviour
 			UnityEngine.Object.Destroy(col);
 			col = null;
 		}
-		col = base.gameObject.AddComponent<PolygonCollider2D>();
+		col = gameObject.AddComponent<PolygonCollider2D>();
 		col.isTrigger = false;
 	}
 }
