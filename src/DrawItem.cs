@@ -41,35 +41,35 @@ public class DrawItem : MonoBehaviour
 		{
 			return;
 		}
-		Transform transform = container;
+		Transform parent = container;
 		if (dropItems.Count >= maxCount)
 		{
 			removeFrontItem();
 		}
 		AudioManager.Instance.PlaySoundEffect(C.GetRandomDecorate());
 		Transform original = Resources.Load<Transform>(prefabName);
-		Transform transform2 = UnityEngine.Object.Instantiate(original);
-		transform2.parent = transform;
-		transform2.localScale = Vector3.zero;
+		Transform item = UnityEngine.Object.Instantiate(original);
+		item.parent = parent;
+		item.localScale = Vector3.zero;
 		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 		if (pos != null)
 		{
 			position = pos.position;
 		}
-		position.z = transform.position.z;
+		position.z = parent.position.z;
 		position.y += UnityEngine.Random.Range(-0.2f, 0.2f);
-		transform2.position = position;
-		transform2.DOScale(ItemScale, 0.5f);
-		dropItems.Add(transform2);
+		item.position = position;
+		item.DOScale(ItemScale, 0.5f);
+		dropItems.Add(item);
 		if (IsRotate)
 		{
-			transform2.localEulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
+			item.localEulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
 		}
 		if (layer != 0)
 		{
-			transform2.GetComponent<SpriteRenderer>().sortingOrder = layer;
+			item.GetComponent<SpriteRenderer>().sortingOrder = layer;
 		}
-		transform2.GetComponent<DynamicAsset>().url = resourcePath + displayIndex + ".png";
+		item.GetComponent<DynamicAsset>().url = resourcePath + displayIndex + ".png";
 		container.GetComponent<DecorationContainer>().RefreshChildZPosition();
 		if (OnClick != null)
 		{
@@ -91,30 +91,30 @@ public class DrawItem : MonoBehaviour
 		{
 			return;
 		}
-		Transform transform = container;
+		Transform parent = container;
 		if (dropItems.Count >= maxCount)
 		{
 			removeFrontItem();
 		}
 		AudioManager.Instance.PlaySoundEffect(C.GetRandomDecorate());
 		Transform original = Resources.Load<Transform>(prefabName);
-		Transform transform2 = UnityEngine.Object.Instantiate(original);
-		transform2.parent = transform;
-		transform2.localScale = Vector3.zero;
+		Transform item = UnityEngine.Object.Instantiate(original);
+		item.parent = parent;
+		item.localScale = Vector3.zero;
 		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		position.z = transform.position.z;
-		transform2.position = position;
-		transform2.DOScale(ItemScale, 0.5f);
-		dropItems.Add(transform2);
+		position.z = parent.position.z;
+		item.position = position;
+		item.DOScale(ItemScale, 0.5f);
+		dropItems.Add(item);
 		if (IsRotate)
 		{
-			transform2.localEulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
+			item.localEulerAngles = new Vector3(0f, 0f, UnityEngine.Random.Range(0, 360));
 		}
 		if (layer != 0)
 		{
-			transform2.GetComponent<SpriteRenderer>().sortingOrder = layer;
+			item.GetComponent<SpriteRenderer>().sortingOrder = layer;
 		}
-		transform2.GetComponent<DynamicAsset>().url = resourcePath + displayIndex + ".png";
+		item.GetComponent<DynamicAsset>().url = resourcePath + displayIndex + ".png";
 		container.GetComponent<DecorationContainer>().RefreshChildZPosition();
 		if (OnClick != null)
 		{
@@ -124,9 +124,9 @@ public class DrawItem : MonoBehaviour
 
 	private void removeFrontItem()
 	{
-		Transform transform = dropItems[0];
+		Transform frontItem = dropItems[0];
 		dropItems.RemoveAt(0);
-		UnityEngine.Object.Destroy(transform.gameObject);
+		UnityEngine.Object.Destroy(frontItem.gameObject);
 	}
 
 	public void ClearAll()
@@ -135,6 +135,6 @@ public class DrawItem : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(dropItem.gameObject);
 		}
-		dropItems.RemoveAll((Transform Transform) => true);
+		dropItems.RemoveAll((Transform item) => true);
 	}
 }

@@ -78,21 +78,21 @@ public class DrawSprinkle : MonoBehaviour
 		Transform parent = container;
 		for (int i = 0; i < generateCount; i++)
 		{
-			Transform transform = UnityEngine.Object.Instantiate(dropSprinklePrefab);
-			transform.parent = parent;
+			Transform sprinkle = UnityEngine.Object.Instantiate(dropSprinklePrefab);
+			sprinkle.parent = parent;
 			Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			position.z = parent.position.z;
 			position.x = UnityEngine.Random.Range(-0.5f, 0.5f) + position.x;
-			transform.position = position;
-			DropItem component = transform.GetComponent<DropItem>();
-			component.triggerCollider = col;
-			component.OnDestory += onDropItemDestory;
-			transform.localScale = Vector3.one;
+			sprinkle.position = position;
+			DropItem dropItem = sprinkle.GetComponent<DropItem>();
+			dropItem.triggerCollider = col;
+			dropItem.OnDestory += onDropItemDestory;
+			sprinkle.localScale = Vector3.one;
 			if (dropSprinkleSprites.Count > 0)
 			{
-				transform.GetComponent<DynamicAsset>().url = "chiken_nuggets/step10/sprinkles" + _displayIndex + ".png";
+				sprinkle.GetComponent<DynamicAsset>().url = "chiken_nuggets/step10/sprinkles" + _displayIndex + ".png";
 			}
-			dropSprinkles.Add(transform);
+			dropSprinkles.Add(sprinkle);
 		}
 		container.GetComponent<DecorationContainer>().RefreshChildZPosition();
 		if (OnClick != null)
@@ -112,7 +112,7 @@ public class DrawSprinkle : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(dropSprinkle.gameObject);
 		}
-		dropSprinkles.RemoveAll((Transform Transform) => true);
+		dropSprinkles.RemoveAll((Transform sprinkle) => true);
 	}
 
 	private void Update()
