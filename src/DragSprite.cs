@@ -276,9 +276,7 @@ public class DragSprite : MonoBehaviour
             m_currentPosition += (Vector3) dragOffset;
         }
 
-        Vector3 tmpVector = (Vector3.Lerp(dragTarget.position, m_currentPosition, m_dragMoveDamp));
-
-        dragTarget.position = tmpVector;
+        dragTarget.position = Vector3.Lerp(dragTarget.position, m_currentPosition, m_dragMoveDamp);
 
         OnDragAction?.Invoke(this);
     }

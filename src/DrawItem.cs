@@ -47,8 +47,7 @@ public class DrawItem : MonoBehaviour
 			removeFrontItem();
 		}
 		AudioManager.Instance.PlaySoundEffect(C.GetRandomDecorate());
-		Transform original = Resources.Load<Transform>(prefabName);
-		Transform item = UnityEngine.Object.Instantiate(original);
+		Transform item = UnityEngine.Object.Instantiate(Resources.Load<Transform>(prefabName));
 		item.parent = parent;
 		item.localScale = Vector3.zero;
 		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
@@ -97,8 +96,7 @@ public class DrawItem : MonoBehaviour
 			removeFrontItem();
 		}
 		AudioManager.Instance.PlaySoundEffect(C.GetRandomDecorate());
-		Transform original = Resources.Load<Transform>(prefabName);
-		Transform item = UnityEngine.Object.Instantiate(original);
+		Transform item = UnityEngine.Object.Instantiate(Resources.Load<Transform>(prefabName));
 		item.parent = parent;
 		item.localScale = Vector3.zero;
 		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
