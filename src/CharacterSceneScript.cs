@@ -446,8 +446,8 @@ public class CharacterSceneScript : GamePageManager
                 // 440x330. Once either side reaches the canvas size, both sides snap to the canvas
                 // size.
                 var rect = AlbumOrCamearImage.GetComponent<RectTransform>().rect;
-                var v = new Vector2(rect.width, rect.height);
-                var result = v * (1 + f);
+                var size = new Vector2(rect.width, rect.height);
+                var result = size * (1 + f);
                 AlbumOrCamearImage.GetComponent<RectTransform>().sizeDelta = result;
                 if (AlbumOrCamearImage.GetComponent<RectTransform>().sizeDelta.x >= cavans.sizeDelta.x || AlbumOrCamearImage.GetComponent<RectTransform>().sizeDelta.y >= cavans.sizeDelta.y)
                 {

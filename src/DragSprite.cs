@@ -265,8 +265,8 @@ public class DragSprite : MonoBehaviour
             m_dragMoveDamp += 0.01f;
         }
 
-        var tmp = rayCastCamera.ScreenToWorldPoint(Input.mousePosition);
-        m_currentPosition = new Vector3(tmp.x, tmp.y, dragTarget.transform.position.z);
+        var worldPoint = rayCastCamera.ScreenToWorldPoint(Input.mousePosition);
+        m_currentPosition = new Vector3(worldPoint.x, worldPoint.y, dragTarget.transform.position.z);
         if (!isDragOriginPoint)
         {
             m_currentPosition += m_dragOffset;
@@ -353,13 +353,13 @@ public class DragSprite : MonoBehaviour
             return;
         }
         DOTween.Kill(dragTarget);
-        var m_cachePosition = this.m_cachePosition ?? dragTarget.position;
-        Debug.Log("BACK TO START:" + name + "  --> postion " + m_cachePosition);
-        dragTarget.DOMove(new Vector3(m_cachePosition.x, m_cachePosition.y, dragTarget.position.z), backDuring)
+        var startPosition = m_cachePosition ?? dragTarget.position;
+        Debug.Log("BACK TO START:" + name + "  --> postion " + startPosition);
+        dragTarget.DOMove(new Vector3(startPosition.x, startPosition.y, dragTarget.position.z), backDuring)
             .SetEase(tweenEase).OnComplete
             (() =>
             {
-                dragTarget.position = m_cachePosition;
+                dragTarget.position = startPosition;
                 var spriteRendererArray = dragTarget.GetComponentsInChildren<SpriteRenderer>();
                 foreach (var spriteRenderer in spriteRendererArray)
                 {
@@ -388,9 +388,9 @@ public class DragSprite : MonoBehaviour
         OnCancleDragAction?.Invoke(this);
     }
 
-    private void OnApplicationFocus(bool flag)
+    private void OnApplicationFocus(bool hasFocus)
     {
-        if (!flag && m_isDown)
+        if (!hasFocus && m_isDown)
         {
             m_isDown = false;
             m_currentDragCollider = null;

@@ -103,8 +103,8 @@ public class WipeTool : MonoBehaviour
 
 		// Painting uses triggerPos when it is set, otherwise the dragged object's own position,
 		// projected through Camera.main into screen space.
-		Transform T = drag.triggerPos ? drag.triggerPos : drag.dragTarget;
-		Vector2 screenPosition = Camera.main.WorldToScreenPoint (T.position);
+		Transform paintPoint = drag.triggerPos ? drag.triggerPos : drag.dragTarget;
+		Vector2 screenPosition = Camera.main.WorldToScreenPoint (paintPoint.position);
 		bool complete = true;
 
 		float progreess = 0;
