@@ -41,21 +41,20 @@ public class DrawItem : MonoBehaviour
 		{
 			return;
 		}
-		Transform parent = container;
 		if (dropItems.Count >= maxCount)
 		{
 			removeFrontItem();
 		}
 		AudioManager.Instance.PlaySoundEffect(C.GetRandomDecorate());
 		Transform item = UnityEngine.Object.Instantiate(Resources.Load<Transform>(prefabName));
-		item.parent = parent;
+		item.parent = container;
 		item.localScale = Vector3.zero;
 		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 		if (pos != null)
 		{
 			position = pos.position;
 		}
-		position.z = parent.position.z;
+		position.z = container.position.z;
 		position.y += UnityEngine.Random.Range(-0.2f, 0.2f);
 		item.position = position;
 		item.DOScale(ItemScale, 0.5f);
@@ -90,17 +89,16 @@ public class DrawItem : MonoBehaviour
 		{
 			return;
 		}
-		Transform parent = container;
 		if (dropItems.Count >= maxCount)
 		{
 			removeFrontItem();
 		}
 		AudioManager.Instance.PlaySoundEffect(C.GetRandomDecorate());
 		Transform item = UnityEngine.Object.Instantiate(Resources.Load<Transform>(prefabName));
-		item.parent = parent;
+		item.parent = container;
 		item.localScale = Vector3.zero;
 		Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		position.z = parent.position.z;
+		position.z = container.position.z;
 		item.position = position;
 		item.DOScale(ItemScale, 0.5f);
 		dropItems.Add(item);

@@ -75,13 +75,12 @@ public class DrawSprinkle : MonoBehaviour
 	private void generateDropItem()
 	{
 		AudioManager.Instance.PlaySoundEffect("Sounds/Shake sprinkles");
-		Transform parent = container;
 		for (int i = 0; i < generateCount; i++)
 		{
 			Transform sprinkle = UnityEngine.Object.Instantiate(dropSprinklePrefab);
-			sprinkle.parent = parent;
+			sprinkle.parent = container;
 			Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			position.z = parent.position.z;
+			position.z = container.position.z;
 			position.x = UnityEngine.Random.Range(-0.5f, 0.5f) + position.x;
 			sprinkle.position = position;
 			DropItem dropItem = sprinkle.GetComponent<DropItem>();
