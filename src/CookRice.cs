@@ -189,7 +189,7 @@ public class CookRice : StepBase
 		}
 		color += YouSpeed;
 		you.color = new Color(1f, 1f, 1f, color / 255f);
-		proBar.gameObject.SetActive(value: true);
+		proBar.gameObject.SetActive(true);
 		if (color / 255f >= 0.25f)
 		{
 			start1.DOScale(1f, 0.5f);
@@ -260,7 +260,7 @@ public class CookRice : StepBase
 
 	public void downOil()
 	{
-		proBar.gameObject.SetActive(value: false);
+		proBar.gameObject.SetActive(false);
 		bottle1.DOLocalMoveX(2f, 1f);
 		bottle2.DOLocalMoveX(2f, 1f);
 		if (YouP.isPlaying)

@@ -16,20 +16,20 @@ public class DrawPaper : MonoBehaviour
 
 	private bool isEraser;
 
-	private Color32[] penColors = new Color32[12]
+	private Color32[] penColors = new Color32[]
 	{
-		new Color32(115, 45, 35, byte.MaxValue),
-		new Color32(137, 49, 32, byte.MaxValue),
-		new Color32(byte.MaxValue, 141, 191, byte.MaxValue),
-		new Color32(142, byte.MaxValue, 121, byte.MaxValue),
-		new Color32(175, byte.MaxValue, 115, byte.MaxValue),
-		new Color32(241, 127, byte.MaxValue, byte.MaxValue),
-		new Color32(211, 127, byte.MaxValue, byte.MaxValue),
-		new Color32(byte.MaxValue, 232, 51, byte.MaxValue),
-		new Color32(byte.MaxValue, 249, 180, byte.MaxValue),
-		new Color32(byte.MaxValue, 136, 65, byte.MaxValue),
-		new Color32(108, 193, byte.MaxValue, byte.MaxValue),
-		new Color32(111, byte.MaxValue, 246, byte.MaxValue)
+		new Color32(115, 45, 35, 255),
+		new Color32(137, 49, 32, 255),
+		new Color32(255, 141, 191, 255),
+		new Color32(142, 255, 121, 255),
+		new Color32(175, 255, 115, 255),
+		new Color32(241, 127, 255, 255),
+		new Color32(211, 127, 255, 255),
+		new Color32(255, 232, 51, 255),
+		new Color32(255, 249, 180, 255),
+		new Color32(255, 136, 65, 255),
+		new Color32(108, 193, 255, 255),
+		new Color32(111, 255, 246, 255)
 	};
 
 	private void Start()
