@@ -920,12 +920,9 @@ public class CharacterSceneScript : GamePageManager
             {
                 //CurrentFood,当前菜单中的食物如果加菜的话
                 CurrentFood.position = new Vector3(0, 0, 0);
-                backupFood = Instantiate(CurrentFood.gameObject);
                 MybackFood = Instantiate(CurrentFood.gameObject);
-                // backupFood ends as a clone of MyBox, the object handed to the guest, while
-                // MybackFood keeps the dish copy that is placed inside the box; the first food
-                // clone is not used and is destroyed.
-                Destroy(backupFood);
+                // backupFood is a clone of MyBox, the object handed to the guest, while
+                // MybackFood keeps the dish copy that is placed inside the box.
                 backupFood = Instantiate(MyBox.gameObject);
                 CurrentFood.gameObject.SetActive(false);
                 backupFood.gameObject.SetActive(true);
